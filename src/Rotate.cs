@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour
+{
+    private Vector3 angle;
+	
+	// Use this for initialization
+	void Start () {
+        angle = transform.eulerAngles;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        // 100 degrees per second around Y; at 60 fps that is about 1.67 per frame.
+        angle.y += Time.deltaTime * 100f;
+        transform.eulerAngles = angle;
+	}
+}

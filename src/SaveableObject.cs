@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public abstract class SaveableObject {
+
+    public abstract void Save();
+    public abstract void Load();
+
+    public SaveableObject() {
+        SingletonBehaviour<SaveManager>.Instance.RegisterObject(this);
+    }
+}
