@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using System.Linq;
 using System;
-using StansAssets.Foundation.Patterns;
 using SA.Analytics.Google;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
 using SA.Analytics.Google;
-using SA.iOS.StoreKit;
 
 /// <summary>
 /// Keeps the list of Setting entries read from JSON and mirrors the live choices (GameSettings and

@@ -160,7 +160,7 @@ namespace SimpleJSON
 				if (result.Length > 3)
 					result += ", ";
 				result += "\n" + indent;
-				result += string.Format("\"{0}\": {1}", entry.Key, entry.Value.ToJSON(prefix + 1));
+				result += string.Format("\"{0}\": {1}", Escape(entry.Key), entry.Value.ToJSON(prefix + 1));
 			}
 			result += "\n" + indent + "}";
 			return result;

@@ -1,8 +1,6 @@
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Multiplayer;
-using GooglePlayGames.OurUtils;
 using UnityEngine.SocialPlatforms;
-using GooglePlayGames.Native.Cwrapper;
 using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames.BasicApi {

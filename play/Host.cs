@@ -1,0 +1,292 @@
+// The device's part: turns each typed command into the input a player gives (a drag, a tap, a
+// button press, the back key, a rotation, the application going to the background), runs the
+// frames, and prints what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Play
+{
+    public sealed class Host
+    {
+        const float FrameTime = 1f / 30f;
+        const int MaxSettleFrames = 3000;
+
+        public readonly SceneParts Scene;
+        readonly Stopwatch clock = Stopwatch.StartNew();
+        double lastFrame;
+
+        public Host(string sceneName)
+        {
+            Scene = Scenes.Load(sceneName);
+            Engine.RunFrame(FrameTime);
+            Settle();
+            lastFrame = clock.Elapsed.TotalSeconds;
+        }
+
+        public static string Help(SceneParts scene)
+        {
+            var help = new StringBuilder();
+            help.AppendLine("drag <pile>[:n] <pile>   drag the top card (or the n-th from the top, with the cards on it) onto a pile");
+            help.AppendLine("tap <pile>[:n]           tap a card (tapping the stock deals)");
+            help.AppendLine("press <button>           press a button:");
+            foreach (KeyValuePair<string, string> button in scene.ButtonHelp)
+                help.AppendLine("    " + button.Key.PadRight(22) + button.Value);
+            help.AppendLine("back                     the back key");
+            help.AppendLine("rotate <orientation>     portrait, landscape (left), right, upsidedown");
+            help.AppendLine("pause | resume           the app goes to the background and comes back");
+            help.AppendLine("help                     this list");
+            help.AppendLine("quit                     leave (the game saves)");
+            help.Append("piles: " + string.Join(" ", PileNames().Select(p => p.Item1)));
+            return help.ToString();
+        }
+
+        /// <summary>Runs one command as the player types it; false once the player quits.</summary>
+        public bool Execute(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return true;
+            double now = clock.Elapsed.TotalSeconds;
+            Engine.RunFrame((float)Math.Max(now - lastFrame, 0.0));
+            try
+            {
+                switch (words[0])
+                {
+                    case "quit":
+                        Engine.SendApplicationMessage("OnApplicationQuit");
+                        return false;
+                    case "help":
+                        Console.WriteLine(Help(Scene));
+                        return true;
+                    case "drag" when words.Length == 3:
+                        Drag(words[1], words[2]);
+                        break;
+                    case "tap" when words.Length == 2:
+                        Tap(words[1]);
+                        break;
+                    case "press" when words.Length > 1:
+                        Press(string.Join(" ", words.Skip(1)));
+                        break;
+                    case "back":
+                        Engine.PressKey(KeyCode.Escape);
+                        Engine.RunFrame(FrameTime);
+                        break;
+                    case "rotate" when words.Length == 2:
+                        Rotate(words[1]);
+                        break;
+                    case "pause":
+                        Engine.SendApplicationMessage("OnApplicationPause", true);
+                        Engine.SendApplicationMessage("OnApplicationFocus", false);
+                        break;
+                    case "resume":
+                        Engine.SendApplicationMessage("OnApplicationFocus", true);
+                        Engine.SendApplicationMessage("OnApplicationPause", false);
+                        break;
+                    default:
+                        Console.WriteLine("Unknown command; type help for the list.");
+                        return true;
+                }
+            }
+            catch (Exception e) when (!Engine.RethrowErrors)
+            {
+                Console.WriteLine("Exception: " + e);
+            }
+            Settle();
+            lastFrame = clock.Elapsed.TotalSeconds;
+            Console.WriteLine(Show());
+            return true;
+        }
+
+        /// <summary>Frames of 1/30 s until no tween or coroutine is left (bounded).</summary>
+        public void Settle()
+        {
+            for (int i = 0; i < MaxSettleFrames && (i == 0 || Engine.IsBusy); i++)
+                Engine.RunFrame(FrameTime);
+        }
+
+        #region Input
+        void Press(string name)
+        {
+            if (!Scene.Buttons.TryGetValue(name, out Action press))
+                throw new ArgumentException("No button " + name + "; type help for the list.");
+            press();
+        }
+
+        void Rotate(string orientation)
+        {
+            switch (orientation)
+            {
+                case "portrait":
+                    Engine.SetScreen(Math.Min(Screen.width, Screen.height), Math.Max(Screen.width, Screen.height), ScreenOrientation.Portrait);
+                    break;
+                case "upsidedown":
+                    Engine.SetScreen(Math.Min(Screen.width, Screen.height), Math.Max(Screen.width, Screen.height), ScreenOrientation.PortraitUpsideDown);
+                    break;
+                case "landscape":
+                case "left":
+                    Engine.SetScreen(Math.Max(Screen.width, Screen.height), Math.Min(Screen.width, Screen.height), ScreenOrientation.LandscapeLeft);
+                    break;
+                case "right":
+                    Engine.SetScreen(Math.Max(Screen.width, Screen.height), Math.Min(Screen.width, Screen.height), ScreenOrientation.LandscapeRight);
+                    break;
+                default:
+                    throw new ArgumentException("Orientations: portrait, landscape, right, upsidedown.");
+            }
+        }
+
+        public Map CurrentMap
+        {
+            get { return Scene.Manager.maps.First(m => m.gameObject.activeSelf); }
+        }
+
+        static IEnumerable<(string, Card.PileType, int)> PileNames()
+        {
+            bool spider = SceneNameIsSpider;
+            yield return ("stock", Card.PileType.stock, 0);
+            if (!spider)
+                yield return ("waste", Card.PileType.draw, 0);
+            for (int i = 0; i < (spider ? 10 : 7); i++)
+                yield return ("t" + (i + 1), Card.PileType.tableau, i);
+            for (int i = 0; i < (spider ? 8 : 4); i++)
+                yield return ("f" + (i + 1), Card.PileType.foundation, i);
+        }
+
+        static bool SceneNameIsSpider
+        {
+            get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Scenes.Spider; }
+        }
+
+        public Pile PileNamed(string name)
+        {
+            foreach ((string pileName, Card.PileType type, int index) in PileNames())
+            {
+                if (pileName == name)
+                    return CurrentMap.GetPile(new PileProperties(type, index));
+            }
+            throw new ArgumentException("No pile " + name + "; the piles are " + string.Join(" ", PileNames().Select(p => p.Item1)));
+        }
+
+        /// <summary>"t3" is the top card of tableau 3, "t3:2" the second from the top.</summary>
+        Card CardAt(string reference, out Pile pile)
+        {
+            string[] parts = reference.Split(':');
+            pile = PileNamed(parts[0]);
+            int fromTop = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+            Card card = pile.GetCardAtPosition(pile.GetCurrentNumberOfCards() - fromTop);
+            if (card == null)
+                throw new ArgumentException("No card there.");
+            return card;
+        }
+
+        bool InputBlocked
+        {
+            get
+            {
+                bool blocking = Scene.BlockingPanel.activeInHierarchy && Scene.BlockingPanel.GetComponent<Canvas>().enabled;
+                return blocking || Scene.LoadingPanel.activeInHierarchy;
+            }
+        }
+
+        bool TakesInput(Card card)
+        {
+            return !InputBlocked && card.GetComponent<CanvasGroup>().blocksRaycasts;
+        }
+
+        void Drag(string from, string to)
+        {
+            Card card = CardAt(from, out Pile _);
+            Pile target = PileNamed(to);
+            if (!TakesInput(card))
+            {
+                Console.WriteLine("That card takes no touch.");
+                return;
+            }
+            var pointer = new PointerEventData { position = card.transform.position, pressPosition = card.transform.position, pointerDrag = card.gameObject };
+            card.OnBeginDrag(pointer);
+            pointer.position = target.transform.position;
+            card.OnDrag(pointer);
+            GameObject top = target.GetTopCard();
+            CardDrop drop = top != null ? top.GetComponentInChildren<CardDrop>() : null;
+            if (drop != null && top.GetComponent<CanvasGroup>().blocksRaycasts && drop.DropActive)
+                drop.OnDrop(pointer);
+            else
+                target.transform.parent.GetComponentInChildren<PileCollider>().OnDrop(pointer);
+            card.OnEndDrag(pointer);
+        }
+
+        void Tap(string reference)
+        {
+            if (reference == "stock")
+            {
+                if (!InputBlocked)
+                    Scene.Manager.DrawCards();
+                return;
+            }
+            Card card = CardAt(reference, out Pile _);
+            if (TakesInput(card))
+                card.OnTap();
+            else
+                Console.WriteLine("That card takes no touch.");
+        }
+        #endregion
+
+        #region Screen
+        public static string Name(Card card)
+        {
+            if (!card.isFaceUp)
+                return "##";
+            string[] ranks = { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
+            return ranks[(int)card.rank] + "CDHS"[(int)card.suit];
+        }
+
+        /// <summary>What the screen shows: the piles, score, stock, moves, clock and the menus that are up.</summary>
+        public string Show()
+        {
+            var screen = new StringBuilder();
+            if (GameManagerHasRound)
+            {
+                foreach ((string name, Card.PileType type, int index) in PileNames())
+                {
+                    Pile pile = CurrentMap.GetPile(new PileProperties(type, index));
+                    GameObject[] cards = pile.GetAllCards() ?? new GameObject[0];
+                    string shown = type == Card.PileType.stock
+                        ? (cards.Length > 0 ? "## x" + cards.Length : "empty")
+                        : string.Join(" ", cards.Reverse().Select(c => Name(c.GetComponent<Card>())));
+                    screen.AppendLine(name.PadRight(6) + shown);
+                }
+            }
+            Text score = Scene.Scores.FirstOrDefault(t => t.enabled);
+            string side = Scene.Scores.Length > 1 ? (score == Scene.Scores[0] ? " (left)" : " (right)") : string.Empty;
+            screen.Append(score != null ? score.text + side : "Score: " + GameRound.CurrentScore + " (not shown: scoring off)");
+            if (Scene.StockCounter != null)
+                screen.Append(" | stock counter " + Scene.StockCounter.text);
+            TimeSpan time = TimeSpan.FromSeconds(Scene.Manager.gameTime);
+            screen.AppendFormat(" | moves {0} | time {1}:{2:00}", Scene.Manager.moves, (int)time.TotalMinutes, time.Seconds);
+            screen.AppendLine();
+            var up = Scene.Menus.Where(Showing).Select(m => m.name).ToList();
+            if (InputBlocked)
+                up.Add(Scene.LoadingPanel.activeInHierarchy ? "AdLoadingPanel" : "CardBlockingPanel");
+            screen.Append("showing: " + (up.Count > 0 ? string.Join(", ", up) : "the board"));
+            return screen.ToString();
+        }
+
+        bool GameManagerHasRound
+        {
+            get { return CurrentMap.Piles.Any(p => p.GetCurrentNumberOfCards() > 0); }
+        }
+
+        /// <summary>A menu is up while its canvas is on; an animated one once its animator was told to show it.</summary>
+        public static bool Showing(AnimatedMenu menu)
+        {
+            Animator animator = menu.GetComponent<Animator>();
+            return menu.GetComponent<Canvas>().enabled && (animator == null || animator.GetBool("ShouldShow"));
+        }
+        #endregion
+    }
+}
