@@ -29,7 +29,7 @@ public class GameMove {
 			}
 		}
 		GameRound.CurrentScore -= scoreValue;
-		if(map.MoveCardToPile(cards[0].GetComponent<Card>(), fromPile, 0.5f)) {
+		if(map.MoveCardToPile(cards[0].GetComponent<Card>(), fromPile, 0.5f, iTween.EaseType.linear, true)) {
 			
 		}
 
