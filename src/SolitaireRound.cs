@@ -176,15 +176,16 @@ public class SolitaireRound : GameRound
                     }
                     else
                     {
+                        points = 100;
                         GameRound.CurrentScore += -100;
                     }
                 }
 
                 var previousPile = new PileProperties(Card.PileType.draw, 0);
                 var nextPile = new PileProperties(Card.PileType.stock, 0);
-                // The recorded penalty is -100, or minus the points actually taken when the score
+                // The recorded penalty is minus the points actually taken: 100, or less when the score
                 // was clamped.
-                var scorePenalty = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1 ? points == 0 ? -100 : -points : 0;
+                var scorePenalty = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1 ? -points : 0;
                 var previousCardVisible = currentMap.GetPile(previousPile).GetComponent<DrawPile>().numberOfCardsDrawn;
                 
                 RecordDrawPileMove(previousPile, nextPile, cards.Length, previousCardVisible, scorePenalty);
@@ -211,7 +212,7 @@ public class SolitaireRound : GameRound
                 cards[i].GetComponent<Card>().ToggleExtendedCollider(false);
             }
             
-            RecordStockMove();
+            RecordStockMove(cards.Length);
         }
 
         // Only the card at child index 0 takes input; all other drawn cards block no raycasts.
@@ -260,13 +261,13 @@ public class SolitaireRound : GameRound
             } else if (dropped.pileType.type == Card.PileType.draw)
             {
                 var scoreAccumulated = 5;
-                // Score is added before the move succeeds and stays even if the move fails.
-                CurrentScore += 5;
 
                 var success = currentMap.MoveCardToPile(dropped, toPile, 0f);
                 
                 if (success)
                 {
+                    // Score is added only when the move succeeds.
+                    CurrentScore += 5;
                     var visibleCards = currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn;
                     RecordDrawPileMove(fromPile, toPile, 1, visibleCards, scoreAccumulated);
                 }
@@ -276,9 +277,9 @@ public class SolitaireRound : GameRound
                 var success = currentMap.MoveCardToPile(dropped, toPile, 0f);
                 if (success)
                 {
-                    // Recorded at -15 to match the score deduction below, which never lets the
-                    // score go below 0.
-                    RecordMove(fromPile, toPile, dropped.transform.GetComponentsInChildren<Card>().Length, -15);
+                    // Recorded as the points the deduction below takes: 15, or less, as it never
+                    // lets the score go below 0.
+                    RecordMove(fromPile, toPile, dropped.transform.GetComponentsInChildren<Card>().Length, -System.Math.Min(15, CurrentScore));
                     
                     if (toPile.type == Card.PileType.tableau && fromPile.type == Card.PileType.foundation)
                     {
@@ -505,13 +506,13 @@ public class SolitaireRound : GameRound
         SingletonBehaviour<GameManager>.Instance.moves++;
     }
 
-    protected void RecordStockMove()
+    protected void RecordStockMove(int amount)
     {
         var stockMove = new SolitaireStockPileMove
         {
             fromPile = new PileProperties(Card.PileType.stock, 0),
             toPile = new PileProperties(Card.PileType.draw, 0),
-            amount = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber,
+            amount = amount,
         };
         
         SingletonBehaviour<StateRecorder>.Instance.RecordState(stockMove);
@@ -563,13 +564,13 @@ public class SolitaireRound : GameRound
     
     /// <summary>
     /// Every card arriving on a foundation from another pile type adds 10 here, separately from the
-    /// recorded move values.
+    /// recorded move values; a card that an undo puts back is not scored.
     /// </summary>
     public virtual void OnCardMoved(PileProperties origin, PileProperties destination)
     {
         if (destination.type == Card.PileType.foundation)
         {
-            if (origin.type != Card.PileType.foundation)
+            if (origin.type != Card.PileType.foundation && !SingletonBehaviour<StateRecorder>.Instance.IsRestoring)
             {
                 tempScore = CurrentScore;
                 CurrentScore += 10;

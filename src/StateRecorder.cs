@@ -27,7 +27,17 @@ public class StateRecorder : SingletonBehaviour<StateRecorder> {
             return;
 
         GameMove latestState = history.Pop();
+        isRestoring = true;
         latestState.Restore(theMap);
+        isRestoring = false;
+    }
+
+    /// <summary>
+    /// True while a move is being undone, so cards going back are not scored as new moves.
+    /// </summary>
+    public bool IsRestoring
+    {
+        get { return isRestoring; }
     }
 
     public bool HistoryIsEmpty()

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -48,6 +50,43 @@ public sealed class TestGame : IDisposable
     public Pile Pile(string name) => Host.PileNamed(name);
 
     public Card[] Cards(string pile) => (Pile(pile).GetAllCards() ?? new GameObject[0]).Reverse().Select(c => c.GetComponent<Card>()).ToArray();
+
+    /// <summary>
+    /// Writes a saved round to a new prefs folder, as the game saves one, and returns the folder.
+    /// Each pile is "name: card card ...", bottom to top; "##" before a card lays it face down
+    /// ("t1: ##5D 7H"). Cards are named rank then suit (A, 2..10, J, Q, K; C, D, H, S).
+    /// </summary>
+    public static string SavedRound(string scene, int score, params string[] piles)
+    {
+        using var game = new TestGame(scene);
+        var used = new HashSet<int>();
+        var cards = new List<SavedCard>();
+        foreach (string pile in piles)
+        {
+            string[] words = pile.Split(new[] { ' ', ':' }, StringSplitOptions.RemoveEmptyEntries);
+            Card.PileType type = words[0] == "stock" ? Card.PileType.stock : words[0] == "waste" ? Card.PileType.draw : words[0][0] == 't' ? Card.PileType.tableau : Card.PileType.foundation;
+            int index = type == Card.PileType.tableau || type == Card.PileType.foundation ? int.Parse(words[0].Substring(1)) - 1 : 0;
+            for (int i = 1; i < words.Length; i++)
+            {
+                bool faceUp = !words[i].StartsWith("##");
+                string name = words[i].TrimStart('#');
+                int rank = Array.IndexOf(new[] { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" }, name.Substring(0, name.Length - 1));
+                int suit = "CDHS".IndexOf(name[name.Length - 1]);
+                int deckIndex = Enumerable.Range(0, 104).First(n => n % 52 / 4 == rank && n % 4 == suit && used.Add(n));
+                cards.Add(new SavedCard { Index = deckIndex, CurrentPile = new PileProperties(type, index), PositionInPile = i - 1, IsFaceUp = faceUp, IsDraggable = faceUp, CardDropEnabled = true });
+            }
+        }
+        PlayerPrefs.SetString("CardsInfo", JsonConvert.SerializeObject(cards));
+        PlayerPrefs.SetInt("Score", score);
+        PlayerPrefs.SetInt("DeckSeed", 1);
+        PlayerPrefs.Save();
+        return game.PrefsFolder;
+    }
+
+    /// <summary>Card indexes per pile, bottom to top: the deal, whichever way the cards face.</summary>
+    public string Layout() => string.Join("|", Scene.Manager.maps[0].Piles.Select(p => string.Join(",", (p.GetAllCards() ?? new GameObject[0]).Select(c => c.GetComponent<Card>().index))));
+
+    public string Names(string pile) => string.Join(" ", Cards(pile).Select(Host.Name));
 
     public void Dispose()
     {
