@@ -118,26 +118,18 @@ namespace Play
             press();
         }
 
-        void Rotate(string orientation)
+        void Rotate(string name)
         {
-            switch (orientation)
+            var orientations = new Dictionary<string, ScreenOrientation>
             {
-                case "portrait":
-                    Engine.SetScreen(Math.Min(Screen.width, Screen.height), Math.Max(Screen.width, Screen.height), ScreenOrientation.Portrait);
-                    break;
-                case "upsidedown":
-                    Engine.SetScreen(Math.Min(Screen.width, Screen.height), Math.Max(Screen.width, Screen.height), ScreenOrientation.PortraitUpsideDown);
-                    break;
-                case "landscape":
-                case "left":
-                    Engine.SetScreen(Math.Max(Screen.width, Screen.height), Math.Min(Screen.width, Screen.height), ScreenOrientation.LandscapeLeft);
-                    break;
-                case "right":
-                    Engine.SetScreen(Math.Max(Screen.width, Screen.height), Math.Min(Screen.width, Screen.height), ScreenOrientation.LandscapeRight);
-                    break;
-                default:
-                    throw new ArgumentException("Orientations: portrait, landscape, right, upsidedown.");
-            }
+                { "portrait", ScreenOrientation.Portrait }, { "upsidedown", ScreenOrientation.PortraitUpsideDown },
+                { "landscape", ScreenOrientation.LandscapeLeft }, { "left", ScreenOrientation.LandscapeLeft }, { "right", ScreenOrientation.LandscapeRight }
+            };
+            if (!orientations.TryGetValue(name, out ScreenOrientation orientation))
+                throw new ArgumentException("Orientations: portrait, landscape, right, upsidedown.");
+            int shortSide = Math.Min(Screen.width, Screen.height), longSide = Math.Max(Screen.width, Screen.height);
+            bool portrait = orientation == ScreenOrientation.Portrait || orientation == ScreenOrientation.PortraitUpsideDown;
+            Engine.SetScreen(portrait ? shortSide : longSide, portrait ? longSide : shortSide, orientation);
         }
 
         public Map CurrentMap
