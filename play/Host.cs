@@ -20,6 +20,7 @@ namespace Play
         public readonly SceneParts Scene;
         readonly Stopwatch clock = Stopwatch.StartNew();
         double lastFrame;
+        readonly List<string> highlights = new List<string>();
 
         public Host(string sceneName)
         {
@@ -54,6 +55,7 @@ namespace Play
                 return true;
             double now = clock.Elapsed.TotalSeconds;
             Engine.RunFrame((float)Math.Max(now - lastFrame, 0.0));
+            highlights.Clear();
             try
             {
                 switch (words[0])
@@ -107,7 +109,27 @@ namespace Play
         public void Settle()
         {
             for (int i = 0; i < MaxSettleFrames && (i == 0 || Engine.IsBusy); i++)
+            {
+                NoteHighlights();
                 Engine.RunFrame(FrameTime);
+            }
+        }
+
+        /// <summary>Notes the cards and piles a hint lights up, in the order they light up (they fade before the board is printed).</summary>
+        void NoteHighlights()
+        {
+            if (!GameManagerHasRound)
+                return;
+            foreach ((string name, Card.PileType type, int index) in PileNames())
+            {
+                Pile pile = CurrentMap.GetPile(new PileProperties(type, index));
+                Card[] lit = (pile.GetAllCards() ?? new GameObject[0]).Select(c => c.GetComponent<Card>()).Where(c => c.hintOverlay.enabled).ToArray();
+                string from = "from " + name + (lit.Length > 1 ? ":" + lit.Length : string.Empty), to = "to " + name;
+                if (lit.Any(c => c.hintOverlay.color.r < 0.5f) && !highlights.Contains(from))
+                    highlights.Add(from);
+                if ((lit.Any(c => c.hintOverlay.color.r >= 0.5f) || pile.GetComponent<Image>().enabled) && !highlights.Contains(to))
+                    highlights.Add(to);
+            }
         }
 
         #region Input
@@ -273,6 +295,8 @@ namespace Play
             if (InputBlocked)
                 up.Add(Scene.LoadingPanel.activeInHierarchy ? "AdLoadingPanel" : "CardBlockingPanel");
             screen.Append("showing: " + (up.Count > 0 ? string.Join(", ", up) : "the board"));
+            if (highlights.Count > 0)
+                screen.AppendLine().Append("hint: " + string.Join(" ", highlights));
             return screen.ToString();
         }
 

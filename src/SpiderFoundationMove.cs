@@ -34,9 +34,10 @@ public class SpiderFoundationMove : TableauMove
         // The score goes back by scoreValue minus one, which means this move costs one point on
         // its own.
         GameRound.CurrentScore-= scoreValue - 1;
-        // This points the previous tableau move at the same target pile, and then that move is
-        // undone too, so one undo reverses both moves together.
-        if(SingletonBehaviour<StateRecorder>.Instance.GetLatestMove() is TableauMove)
+        // This points the drop before it at the foundation, where the cards it dropped are still
+        // left, and then that move is undone too, so one undo reverses both moves together. A
+        // foundation move before it (a deal that finished two runs) keeps its own foundation.
+        if(SingletonBehaviour<StateRecorder>.Instance.GetLatestMove().GetType() == typeof(TableauMove))
         {
             SingletonBehaviour<StateRecorder>.Instance.GetLatestMove().toPile = toPile;
         }

@@ -409,9 +409,13 @@ public class SpiderRound: GameRound
 
         // A deal takes up to ten cards, one to each tableau in order.
         GameObject[] movedCards = currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCards(10);
+        bool[] hiddenUnderRun = new bool[movedCards.Length];
 
         for (int i = 0; i < movedCards.Length; ++i)
         {
+            // The card that would lie under a run this deal finishes; undo turns it down again.
+            Card underRun = currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetCardAtPosition(currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetCurrentNumberOfCards() - 13);
+            hiddenUnderRun[i] = underRun != null && !underRun.isFaceUp;
             movedCards[i].GetComponent<Card>().isFaceUp = true;
             currentMap.MoveCardToPile(movedCards[i].GetComponent<Card>(), new PileProperties(Card.PileType.tableau, i), 0.3f, iTween.EaseType.easeOutCubic, false);
         }
@@ -425,7 +429,7 @@ public class SpiderRound: GameRound
         for (int i = 0; i < movedCards.Length; ++i)
         {
             if (movedCards[i].GetComponent<Card>().pileType.type == Card.PileType.foundation)
-                RecordFoundationMove(new PileProperties(Card.PileType.tableau, i), movedCards[i].GetComponent<Card>().pileType, 13, false, 100);
+                RecordFoundationMove(new PileProperties(Card.PileType.tableau, i), movedCards[i].GetComponent<Card>().pileType, 13, hiddenUnderRun[i], 100);
         }
     }
 

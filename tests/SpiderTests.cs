@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GooglePlayGames;
+using Newtonsoft.Json;
+using Play;
+using UnityEngine;
+using Xunit;
+
+public class SpiderTests
+{
+    static readonly string[] Ranks = { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
+    static readonly string[] Piles = new[] { "stock" }.Concat(Enumerable.Range(1, 10).Select(i => "t" + i)).Concat(Enumerable.Range(1, 8).Select(i => "f" + i)).ToArray();
+    const string Run12 = "KS QS JS 10S 9S 8S 7S 6S 5S 4S 3S 2S";
+
+    /// <summary>Every card of every pile, bottom to top, face-down ones marked with *.</summary>
+    static string Board(TestGame game) => string.Join(" | ", Piles.Select(p => p + ":" + string.Join(" ", game.Cards(p).Select(c => (c.isFaceUp ? "" : "*") + Ranks[(int)c.rank] + "CDHS"[(int)c.suit]))));
+
+    static Card[] All(TestGame game) => Piles.SelectMany(game.Cards).ToArray();
+
+    /// <summary>A saved round as the game writes it ("t1 *9S KS" is tableau 1 bottom to top, * face down), resumed by play; the other cards lie face down under <paramref name="rest"/>.</summary>
+    static TestGame Resume(int suits, string rest, params string[] piles)
+    {
+        var free = Enumerable.Range(0, 104).ToList();
+        var saved = new List<SavedCard>();
+        void Put(string pile, int index, bool up, int position)
+        {
+            free.Remove(index);
+            var type = pile == "stock" ? Card.PileType.stock : pile[0] == 't' ? Card.PileType.tableau : Card.PileType.foundation;
+            saved.Add(new SavedCard { Index = index, CurrentPile = new PileProperties(type, pile == "stock" ? 0 : int.Parse(pile.Substring(1)) - 1), PositionInPile = position, IsFaceUp = up, IsDraggable = up && type == Card.PileType.tableau, CardDropEnabled = type != Card.PileType.foundation });
+        }
+        foreach (string[] words in piles.Select(p => p.Split(' ')))
+        {
+            for (int k = 1; k < words.Length; k++)
+            {
+                string name = words[k].TrimStart('*');
+                int rank = Array.IndexOf(Ranks, name.Substring(0, name.Length - 1)), suit = "CDHS".IndexOf(name[^1]);
+                Put(words[0], free.First(i => i % 52 / 4 == rank && (suits == 1 ? 3 : suits == 2 ? (i < 52 ? 3 : 2) : i % 4) == suit), words[k][0] != '*', k);
+            }
+        }
+        foreach (int index in free.ToList())
+            Put(rest, index, false, index - 200);
+        var prefs = new Dictionary<string, string> { ["CardsInfo"] = "s:" + JsonConvert.SerializeObject(saved), ["DeckSeed"] = "i:7", ["Score"] = "i:500", ["NumberOfSuits"] = "i:" + suits };
+        string folder = Directory.CreateTempSubdirectory("prefs").FullName;
+        File.WriteAllText(Path.Combine(folder, "Spider.prefs.json"), System.Text.Json.JsonSerializer.Serialize(prefs));
+        var game = new TestGame(Scenes.Spider, folder);
+        game.Do("press play");
+        return game;
+    }
+
+    [Theory]
+    [InlineData(1, "keep", 1)]
+    [InlineData(2, "keep", 2)]
+    [InlineData(1, "reset", 4)]
+    public void NewGameDealsWithTheSuitsChosenInTheSettings(int presses, string answer, int suits)
+    {
+        using var game = new TestGame(Scenes.Spider);
+        game.Do("press play", "press settings");
+        string first = Board(game);
+        for (int i = 0; i < presses; i++)
+            game.Do("press number_suits");
+        Assert.Contains("showing: SettingsChangedPrompt", game.Do("press done"));
+        string screen = game.Do(answer == "keep" ? new[] { "press keep" } : new[] { "press reset", "press done" });
+        Assert.EndsWith("showing: GameUI", screen.Trim());
+        Assert.Equal(suits, SettingsManager.Instance.CurrentSettings.NumberOfSuits);
+        Assert.Equal(answer == "reset", first == Board(game));
+        Assert.Equal(104, All(game).Length);
+        Assert.All(All(game).GroupBy(c => (c.rank, c.suit)), g => Assert.Equal(8 / suits, g.Count()));
+        Assert.Equal(suits, All(game).Select(c => c.suit).Distinct().Count());
+        Assert.Equal(50, game.Cards("stock").Length);
+        for (int i = 1; i <= 10; i++)
+        {
+            Card[] cards = game.Cards("t" + i);
+            Assert.Equal(i <= 4 ? 6 : 5, cards.Length);
+            Assert.Equal(cards.Select((c, k) => k == cards.Length - 1), cards.Select(c => c.isFaceUp));
+        }
+        Assert.Equal(500, GameRound.CurrentScore);
+        string dealt = Board(game);
+        game.Do("drag t1 t2", "tap stock", "press restart");
+        Assert.Equal(dealt, Board(game));
+        Assert.Equal(500, GameRound.CurrentScore);
+    }
+
+    [Fact]
+    public void TappingTheStockDealsOneFaceUpCardOnEachTableau()
+    {
+        using var game = new TestGame(Scenes.Spider);
+        game.Do("press play");
+        Card[] next = game.Cards("stock").Reverse().Take(10).ToArray();
+        string screen = game.Do("tap stock");
+        for (int i = 1; i <= 10; i++)
+        {
+            Assert.Same(next[i - 1], game.Cards("t" + i).Last());
+            Assert.True(next[i - 1].isFaceUp);
+        }
+        Assert.Equal(40, game.Cards("stock").Length);
+        Assert.Contains("stock counter 40", screen);
+        Assert.Equal(500, GameRound.CurrentScore);
+        screen = game.Do("tap stock", "tap stock", "tap stock", "tap stock");
+        Assert.Contains("stock empty", screen);
+        Assert.Contains("stock counter 0", screen);
+        string board = Board(game);
+        game.Do("tap stock");
+        Assert.Equal(board, Board(game));
+    }
+
+    [Fact]
+    public void DragMovesACardOrASameSuitRunOntoTheNextRankOrAnEmptyTableau()
+    {
+        using var game = Resume(4, "stock", "t1 *5H 9H", "t2 *4C 8S", "t3 *7C JD 10S 9S", "t4 QC", "t5 *2D 10H 9C");
+        game.Do("drag t2 t4");
+        Assert.Equal("8S", Host.Name(game.Cards("t2").Last()));
+        Assert.Equal(500, GameRound.CurrentScore);
+        game.Do("drag t2 t1");
+        Assert.Equal(new[] { "##", "9H", "8S" }, game.Cards("t1").Select(Host.Name));
+        Assert.Equal(new[] { "4C" }, game.Cards("t2").Select(Host.Name));
+        Assert.Equal(499, GameRound.CurrentScore);
+        Assert.Contains("takes no touch", game.Do("drag t3:3 t4"));
+        Assert.Contains("takes no touch", game.Do("drag t5:2 t4"));
+        game.Do("drag t3:2 t6");
+        Assert.Equal(new[] { "10S", "9S" }, game.Cards("t6").Select(Host.Name));
+        Assert.Equal(new[] { "##", "JD" }, game.Cards("t3").Select(Host.Name));
+        Assert.Equal(498, GameRound.CurrentScore);
+        Assert.Equal(2, game.Scene.Manager.moves);
+    }
+
+    [Fact]
+    public void AFinishedRunGoesToTheNextFreeFoundationForAHundredPoints()
+    {
+        using var game = Resume(1, "stock", "f1 " + Run12 + " AS", "t1 *9S " + Run12, "t2 *3S AS");
+        Assert.Contains("(not shown: scoring off)", game.Do("drag t2 t1"));
+        Assert.Equal(13, game.Cards("f2").Length);
+        Assert.Equal(new[] { "9S" }, game.Cards("t1").Select(Host.Name));
+        Assert.Equal(new[] { "3S" }, game.Cards("t2").Select(Host.Name));
+        Assert.Contains("Score: 599 | ", game.Do("press scoring"));
+    }
+
+    [Fact]
+    public void HintHighlightsEachMoveSourceFirstInTurn()
+    {
+        using var game = Resume(1, "t3", "t1 9S", "t2 8S", "t3 KS", "t4 JS", "t5 6S", "t6 5S", "t7 3S", "t8 KS", "t9 JS", "t10 3S");
+        Assert.Contains("hint: from t2 to t1\n", game.Do("press hint"));
+        Assert.Contains("hint: from t6 to t5\n", game.Do("press hint"));
+        Assert.Contains("hint: from t2 to t1\n", game.Do("press hint"));
+        game.Do("drag t6 t5");
+        Assert.Contains("hint: from t2 to t1\n", game.Do("press hint"));
+        Assert.Contains("hint: from t3 to t6\n", game.Do("press hint"));
+    }
+
+    [Theory]
+    [InlineData("stock")]
+    [InlineData("t1")]
+    public void HintWithNoMoveOffersTheStockOrRaisesTheNoMovesScreen(string rest)
+    {
+        using var game = Resume(1, rest, "t1 KS", "t2 JS", "t3 9S", "t4 7S", "t5 5S", "t6 3S", "t7 KS", "t8 JS", "t9 9S", "t10 7S");
+        string screen = game.Do("press hint");
+        Assert.Equal(rest == "stock", screen.Contains("hint: from stock"));
+        Assert.Equal(rest != "stock", screen.Contains("NoMovesScreen"));
+    }
+
+    [Fact]
+    public void UndoTakesBackAMoveADealAndAMoveThatFinishedARun()
+    {
+        using var game = Resume(4, "stock", "t1 *9S " + Run12, "t2 *3H AS", "t3 4C 9D 8D", "t4 10S");
+        foreach ((string move, int cost) in new[] { ("drag t3:2 t4", 2), ("tap stock", 1), ("drag t2 t1", 2) })
+        {
+            string board = Board(game);
+            int score = GameRound.CurrentScore;
+            game.Do(move);
+            Assert.NotEqual(board, Board(game));
+            string screen = game.Do("press undo");
+            Assert.Equal(board, Board(game));
+            Assert.Contains("stock counter " + game.Cards("stock").Length, screen);
+            Assert.Equal(score - cost, GameRound.CurrentScore);
+        }
+    }
+
+    [Fact]
+    public void UndoOfADealThatFinishedTwoRunsPutsBackTheDealTheRunsAndTheHiddenCards()
+    {
+        using var game = Resume(1, "t3", "t1 *9S " + Run12, "t2 *9S " + Run12, "t3 8S", "t4 8S", "t5 8S", "t6 8S", "t7 7S", "t8 7S", "t9 7S", "t10 7S", "stock *6S *6S *6S *6S *5S *5S *5S *5S *AS *AS");
+        string board = Board(game);
+        game.Do("tap stock");
+        Assert.Equal(26, game.Cards("f1").Length + game.Cards("f2").Length);
+        game.Do("press undo");
+        Assert.Equal(board, Board(game));
+    }
+
+    [Theory]
+    [InlineData(2, 2)]
+    [InlineData(4, 0)]
+    public void WinningOpensTheWinPanelCountsTheWinAndReportsIt(int suits, int series)
+    {
+        string[] runs = suits == 2 ? new[] { "S", "S", "S", "H", "H", "H", "H" } : new[] { "C", "C", "D", "D", "H", "H", "S" };
+        using var game = Resume(suits, "stock", runs.Select((s, i) => $"f{i + 1} K{s} Q{s} J{s} 10{s} 9{s} 8{s} 7{s} 6{s} 5{s} 4{s} 3{s} 2{s} A{s}").Append("t1 " + Run12).Append("t2 AS").ToArray());
+        GameManager.currentStatistics.RoundTypesWinInARow = 1;
+        int hits = SA.Analytics.Google.Manager.Hits.Count(h => h.StartsWith("event category=Win "));
+        int wins = 0;
+        Social.LoadAchievements(all => wins = all.Where(a => a.id == "SPIDER_WINS_25_ACHIEVEMENT_ID").Sum(a => ((PlayGamesAchievement)a).currentSteps));
+        game.Do("press scoring");
+        string screen = game.Do("drag t2 t1");
+        Assert.EndsWith("showing: WinPanel, GameUI, CardBlockingPanel", screen.Trim());
+        Assert.Equal(1, GameManager.currentStatistics.RoundsWon);
+        Assert.Equal(series, GameManager.currentStatistics.RoundTypesWinInARow);
+        Assert.Contains($"achievement SPIDER_{suits}_SUIT{(suits > 1 ? "S" : "")}_ACHIEVEMENT_ID progress 100", screen);
+        Assert.Contains($"reported to SPIDER_{suits}_SUITS_LEADERBOARD_ID", screen);
+        Social.LoadAchievements(all => Assert.Equal(wins + 1, all.Where(a => a.id == "SPIDER_WINS_25_ACHIEVEMENT_ID").Sum(a => ((PlayGamesAchievement)a).currentSteps)));
+        Assert.Equal(hits + 1, SA.Analytics.Google.Manager.Hits.Count(h => h.StartsWith("event category=Win ")));
+    }
+}
