@@ -273,6 +273,8 @@ namespace Play
             if (InputBlocked)
                 up.Add(Scene.LoadingPanel.activeInHierarchy ? "AdLoadingPanel" : "CardBlockingPanel");
             screen.Append("showing: " + (up.Count > 0 ? string.Join(", ", up) : "the board"));
+            if (Showing(Scene.Shop))
+                screen.AppendLine().Append("shop: " + string.Join(" | ", Scene.Shop.GetComponentsInChildren<Text>().Select(t => t.name + " " + t.text.TrimEnd('\t'))));
             return screen.ToString();
         }
 

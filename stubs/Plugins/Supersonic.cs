@@ -19,10 +19,12 @@ public static class Supersonic
 
         public static void onPause()
         {
+            Console.WriteLine("[ads] paused");
         }
 
         public static void onResume()
         {
+            Console.WriteLine("[ads] resumed");
         }
 
         /// <summary>An empty app key fails and leaves the agent uninitialised.</summary>
