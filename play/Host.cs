@@ -289,6 +289,8 @@ namespace Play
             screen.Append("showing: " + (up.Count > 0 ? string.Join(", ", up) : "the board"));
             if (highlights.Count > 0)
                 screen.AppendLine().Append("hint: " + string.Join(" ", highlights));
+            if (Showing(Scene.Shop))
+                screen.AppendLine().Append("shop: " + string.Join(" | ", Scene.Shop.GetComponentsInChildren<Text>().Select(t => t.name + " " + t.text.TrimEnd('\t'))));
             return screen.ToString();
         }
 

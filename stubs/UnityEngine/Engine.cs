@@ -25,7 +25,7 @@ namespace UnityEngine
         public static bool RethrowErrors;
 
         /// <summary>Where PlayerPrefs keeps its file, one per scene.</summary>
-        public static string PrefsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "player-prefs");
+        public static string PrefsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "player-prefs");
 
         sealed class Routine
         {
