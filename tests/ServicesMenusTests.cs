@@ -179,7 +179,7 @@ public class ServicesMenusTests
         game.Do("press play");
         MenuFlowController.Instance.StackMenu(game.Scene.Shop);
         game.Scene.Shop.SetMenuActive(true);
-        Assert.EndsWith("showing: GameUI, ShopMenu", game.Do("back").TrimEnd());
+        Assert.Contains("showing: GameUI, ShopMenu\n", game.Do("back"));
         Assert.True(MenuFlowController.Instance.IsLastMenu(game.Scene.Shop));
     }
 
