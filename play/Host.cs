@@ -268,7 +268,13 @@ namespace Play
                 screen.Append(" | stock counter " + Scene.StockCounter.text);
             TimeSpan time = TimeSpan.FromSeconds(Scene.Manager.gameTime);
             screen.AppendFormat(" | moves {0} | time {1}:{2:00}", Scene.Manager.moves, (int)time.TotalMinutes, time.Seconds);
+            screen.AppendFormat(" | cards {0:0.#}x{1:0.#} on the {2}", Scene.Manager.currentCardSize.x, Scene.Manager.currentCardSize.y, CurrentMap.name);
             screen.AppendLine();
+            if (Showing(Scene.Settings))
+            {
+                foreach (SettingUI row in Scene.Settings.GetComponentsInChildren<SettingUI>().Where(r => r.Name.text.Length > 0))
+                    screen.AppendLine("  " + row.Name.text.Trim() + ": " + row.Option.text.Trim());
+            }
             var up = Scene.Menus.Where(Showing).Select(m => m.name).ToList();
             if (InputBlocked)
                 up.Add(Scene.LoadingPanel.activeInHierarchy ? "AdLoadingPanel" : "CardBlockingPanel");

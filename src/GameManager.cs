@@ -433,8 +433,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 	void SaveRound() {
 		// Nothing is saved while dealing is still going on, so a half-built board is never written
-		// to storage.
-		if(currentRound == null || !currentRound.BoardIsReady)
+		// to storage, nor once the round is won, so it is not offered again.
+		if(currentRound == null || !currentRound.BoardIsReady || currentRound.DidWinRound)
 			return;
 		
 		List<SavedCard> savedList;

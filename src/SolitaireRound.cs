@@ -368,20 +368,20 @@ public class SolitaireRound : GameRound
             return;
         }
         map.GetPile(new PileProperties(Card.PileType.stock, 0))
-            .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetAllCards());
+            .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetAllCards(), true);
         map.GetPile(new PileProperties(Card.PileType.draw, 0))
-            .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetAllCards());
+            .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetAllCards(), true);
 
         for (int i = 0; i < 7; i++)
         {
             map.GetPile(new PileProperties(Card.PileType.tableau, i))
-                .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetAllCards());
+                .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetAllCards(), true);
         }
 
         for (int i = 0; i < 4; i++)
         {
             map.GetPile(new PileProperties(Card.PileType.foundation, i))
-                .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.foundation, i)).GetAllCards());
+                .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.foundation, i)).GetAllCards(), true);
         }
 
         currentMap = map;
