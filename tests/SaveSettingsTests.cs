@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using Newtonsoft.Json;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -19,17 +17,6 @@ public class SaveSettingsTests
 
     static SavedCard Saved(int index, Card.PileType type, int pile, int position, bool draggable) => new SavedCard
     { Index = index, CurrentPile = new PileProperties(type, pile), PositionInPile = position, IsFaceUp = true, IsDraggable = draggable, CardDropEnabled = true };
-
-    /// <summary>A prefs folder holding a saved round (and the given ints), written the way the game writes one.</summary>
-    static string SavedRound(string scene, List<SavedCard> cards, params (string key, int value)[] ints)
-    {
-        using var g = new TestGame(scene);
-        PlayerPrefs.SetString("CardsInfo", JsonConvert.SerializeObject(cards));
-        foreach ((string key, int value) in ints)
-            PlayerPrefs.SetInt(key, value);
-        PlayerPrefs.Save();
-        return g.PrefsFolder;
-    }
 
     [Theory]
     [InlineData(Scenes.Solitaire, "quit")]
@@ -67,7 +54,7 @@ public class SaveSettingsTests
         var cards = Enumerable.Range(0, 52).Select(i => i == 51
             ? Saved(51, Card.PileType.tableau, 0, 0, true)
             : Saved(i, Card.PileType.foundation, i % 4, i / 4, false)).ToList();
-        string folder = SavedRound(Scenes.Solitaire, cards);
+        string folder = TestGame.SavedRound(Scenes.Solitaire, cards);
         using (var g = new TestGame(Scenes.Solitaire, folder))
         {
             g.Do("press play", "tap t1");
@@ -105,7 +92,7 @@ public class SaveSettingsTests
                 cards.Add(run < 7 ? Saved(index, Card.PileType.foundation, run, rank, false)
                     : Saved(index, Card.PileType.tableau, rank == 0 ? 1 : 0, 12 - rank, true));
             }
-        string folder = SavedRound(Scenes.Spider, cards, ("NumberOfSuits", suits), ("RoundTypesWinInARow", before));
+        string folder = TestGame.SavedRound(Scenes.Spider, cards, ("NumberOfSuits", suits), ("RoundTypesWinInARow", before));
         using var g = new TestGame(Scenes.Spider, folder);
         g.Do("press play", "drag t2 t1");
         Assert.Equal(13, g.Cards("f8").Length);

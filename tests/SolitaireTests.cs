@@ -8,7 +8,7 @@ public class SolitaireTests
 {
     static TestGame Resume(int score, params string[] piles)
     {
-        var game = new TestGame(Scenes.Solitaire, TestGame.SavedRound(Scenes.Solitaire, score, piles));
+        var game = new TestGame(Scenes.Solitaire, TestGame.SavedRound(Scenes.Solitaire, TestGame.Deal(Scenes.Solitaire, 4, null, piles), ("Score", score)));
         game.Do("press play");
         return game;
     }

@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GooglePlayGames;
-using Newtonsoft.Json;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -19,32 +16,10 @@ public class SpiderTests
 
     static Card[] All(TestGame game) => Piles.SelectMany(game.Cards).ToArray();
 
-    /// <summary>A saved round as the game writes it ("t1 *9S KS" is tableau 1 bottom to top, * face down), resumed by play; the other cards lie face down under <paramref name="rest"/>.</summary>
+    /// <summary>A saved round as the game writes it (see TestGame.Deal), resumed by play.</summary>
     static TestGame Resume(int suits, string rest, params string[] piles)
     {
-        var free = Enumerable.Range(0, 104).ToList();
-        var saved = new List<SavedCard>();
-        void Put(string pile, int index, bool up, int position)
-        {
-            free.Remove(index);
-            var type = pile == "stock" ? Card.PileType.stock : pile[0] == 't' ? Card.PileType.tableau : Card.PileType.foundation;
-            saved.Add(new SavedCard { Index = index, CurrentPile = new PileProperties(type, pile == "stock" ? 0 : int.Parse(pile.Substring(1)) - 1), PositionInPile = position, IsFaceUp = up, IsDraggable = up && type == Card.PileType.tableau, CardDropEnabled = type != Card.PileType.foundation });
-        }
-        foreach (string[] words in piles.Select(p => p.Split(' ')))
-        {
-            for (int k = 1; k < words.Length; k++)
-            {
-                string name = words[k].TrimStart('*');
-                int rank = Array.IndexOf(Ranks, name.Substring(0, name.Length - 1)), suit = "CDHS".IndexOf(name[^1]);
-                Put(words[0], free.First(i => i % 52 / 4 == rank && (suits == 1 ? 3 : suits == 2 ? (i < 52 ? 3 : 2) : i % 4) == suit), words[k][0] != '*', k);
-            }
-        }
-        foreach (int index in free.ToList())
-            Put(rest, index, false, index - 200);
-        var prefs = new Dictionary<string, string> { ["CardsInfo"] = "s:" + JsonConvert.SerializeObject(saved), ["DeckSeed"] = "i:7", ["Score"] = "i:500", ["NumberOfSuits"] = "i:" + suits };
-        string folder = Directory.CreateTempSubdirectory("prefs").FullName;
-        File.WriteAllText(Path.Combine(folder, "Spider.prefs.json"), System.Text.Json.JsonSerializer.Serialize(prefs));
-        var game = new TestGame(Scenes.Spider, folder);
+        var game = new TestGame(Scenes.Spider, TestGame.SavedRound(Scenes.Spider, TestGame.Deal(Scenes.Spider, suits, rest, piles), ("Score", 500), ("NumberOfSuits", suits)));
         game.Do("press play");
         return game;
     }

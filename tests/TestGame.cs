@@ -51,36 +51,53 @@ public sealed class TestGame : IDisposable
 
     public Card[] Cards(string pile) => (Pile(pile).GetAllCards() ?? new GameObject[0]).Reverse().Select(c => c.GetComponent<Card>()).ToArray();
 
-    /// <summary>
-    /// Writes a saved round to a new prefs folder, as the game saves one, and returns the folder.
-    /// Each pile is "name: card card ...", bottom to top; "##" before a card lays it face down
-    /// ("t1: ##5D 7H"). Cards are named rank then suit (A, 2..10, J, Q, K; C, D, H, S).
-    /// </summary>
-    public static string SavedRound(string scene, int score, params string[] piles)
+    /// <summary>A prefs folder holding a saved round (and the given ints), written the way the game writes one.</summary>
+    public static string SavedRound(string scene, IEnumerable<SavedCard> cards, params (string key, int value)[] ints)
     {
         using var game = new TestGame(scene);
-        var used = new HashSet<int>();
-        var cards = new List<SavedCard>();
-        foreach (string pile in piles)
-        {
-            string[] words = pile.Split(new[] { ' ', ':' }, StringSplitOptions.RemoveEmptyEntries);
-            Card.PileType type = words[0] == "stock" ? Card.PileType.stock : words[0] == "waste" ? Card.PileType.draw : words[0][0] == 't' ? Card.PileType.tableau : Card.PileType.foundation;
-            int index = type == Card.PileType.tableau || type == Card.PileType.foundation ? int.Parse(words[0].Substring(1)) - 1 : 0;
-            for (int i = 1; i < words.Length; i++)
-            {
-                bool faceUp = !words[i].StartsWith("##");
-                string name = words[i].TrimStart('#');
-                int rank = Array.IndexOf(new[] { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" }, name.Substring(0, name.Length - 1));
-                int suit = "CDHS".IndexOf(name[name.Length - 1]);
-                int deckIndex = Enumerable.Range(0, 104).First(n => n % 52 / 4 == rank && n % 4 == suit && used.Add(n));
-                cards.Add(new SavedCard { Index = deckIndex, CurrentPile = new PileProperties(type, index), PositionInPile = i - 1, IsFaceUp = faceUp, IsDraggable = faceUp, CardDropEnabled = true });
-            }
-        }
         PlayerPrefs.SetString("CardsInfo", JsonConvert.SerializeObject(cards));
-        PlayerPrefs.SetInt("Score", score);
         PlayerPrefs.SetInt("DeckSeed", 1);
+        foreach ((string key, int value) in ints)
+            PlayerPrefs.SetInt(key, value);
         PlayerPrefs.Save();
         return game.PrefsFolder;
+    }
+
+    /// <summary>
+    /// The saved cards of a layout. Each pile is "name card card ...", bottom to top; "##" or "*"
+    /// before a card lays it face down ("t1 ##5D 7H"). Cards are named rank then suit (A, 2..10, J,
+    /// Q, K; C, D, H, S) and found in a deck of that many suits; the cards left over lie face down
+    /// under the pile named rest, if one is.
+    /// </summary>
+    public static List<SavedCard> Deal(string scene, int suits, string rest, params string[] piles)
+    {
+        bool spider = scene == Scenes.Spider;
+        var free = Enumerable.Range(0, spider ? 104 : 52).ToList();
+        var cards = new List<SavedCard>();
+        void Put(string pile, int index, bool faceUp, int position)
+        {
+            free.Remove(index);
+            Card.PileType type = pile == "stock" ? Card.PileType.stock : pile == "waste" ? Card.PileType.draw : pile[0] == 't' ? Card.PileType.tableau : Card.PileType.foundation;
+            int number = type == Card.PileType.tableau || type == Card.PileType.foundation ? int.Parse(pile.Substring(1)) - 1 : 0;
+            bool draggable = faceUp && (!spider || type == Card.PileType.tableau);
+            cards.Add(new SavedCard { Index = index, CurrentPile = new PileProperties(type, number), PositionInPile = position, IsFaceUp = faceUp, IsDraggable = draggable, CardDropEnabled = !spider || type != Card.PileType.foundation });
+        }
+        foreach (string[] words in piles.Select(p => p.Split(new[] { ' ', ':' }, StringSplitOptions.RemoveEmptyEntries)))
+        {
+            for (int i = 1; i < words.Length; i++)
+            {
+                string name = words[i].TrimStart('#', '*');
+                int rank = Array.IndexOf(new[] { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" }, name.Substring(0, name.Length - 1));
+                int suit = "CDHS".IndexOf(name[name.Length - 1]);
+                Put(words[0], free.First(n => n % 52 / 4 == rank && (suits == 1 ? 3 : suits == 2 ? (n < 52 ? 3 : 2) : n % 4) == suit), name == words[i], i - 1);
+            }
+        }
+        if (rest != null)
+        {
+            foreach (int index in free.ToList())
+                Put(rest, index, false, index - 200);
+        }
+        return cards;
     }
 
     /// <summary>Card indexes per pile, bottom to top: the deal, whichever way the cards face.</summary>
