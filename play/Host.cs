@@ -43,7 +43,7 @@ namespace Play
             help.AppendLine("pause | resume           the app goes to the background and comes back");
             help.AppendLine("help                     this list");
             help.AppendLine("quit                     leave (the game saves)");
-            help.Append("piles: " + string.Join(" ", PileNames().Select(p => p.Item1)));
+            help.Append("piles: " + string.Join(" ", Piles));
             return help.ToString();
         }
 
@@ -159,6 +159,14 @@ namespace Play
             get { return Scene.Manager.maps.First(m => m.gameObject.activeSelf); }
         }
 
+        public static readonly string[] Ranks = { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
+
+        /// <summary>The piles of the scene being played, in board order, by the names the commands use.</summary>
+        public static string[] Piles
+        {
+            get { return PileNames().Select(p => p.Item1).ToArray(); }
+        }
+
         static IEnumerable<(string, Card.PileType, int)> PileNames()
         {
             bool spider = SceneNameIsSpider;
@@ -183,7 +191,7 @@ namespace Play
                 if (pileName == name)
                     return CurrentMap.GetPile(new PileProperties(type, index));
             }
-            throw new ArgumentException("No pile " + name + "; the piles are " + string.Join(" ", PileNames().Select(p => p.Item1)));
+            throw new ArgumentException("No pile " + name + "; the piles are " + string.Join(" ", Piles));
         }
 
         /// <summary>"t3" is the top card of tableau 3, "t3:2" the second from the top.</summary>
@@ -255,8 +263,7 @@ namespace Play
         {
             if (!card.isFaceUp)
                 return "##";
-            string[] ranks = { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
-            return ranks[(int)card.rank] + "CDHS"[(int)card.suit];
+            return Ranks[(int)card.rank] + "CDHS"[(int)card.suit];
         }
 
         /// <summary>What the screen shows: the piles, score, stock, moves, clock and the menus that are up.</summary>

@@ -7,12 +7,8 @@ using Xunit;
 
 public class SaveSettingsTests
 {
-    static string[] PileNames(string scene) => scene == Scenes.Spider
-        ? new[] { "stock" }.Concat(Enumerable.Range(1, 10).Select(i => "t" + i)).Concat(Enumerable.Range(1, 8).Select(i => "f" + i)).ToArray()
-        : new[] { "stock", "waste" }.Concat(Enumerable.Range(1, 7).Select(i => "t" + i)).Concat(Enumerable.Range(1, 4).Select(i => "f" + i)).ToArray();
-
     /// <summary>Every pile bottom to top: card index, face up or down, and whether it takes a touch.</summary>
-    static string Board(TestGame g) => string.Join("|", PileNames(g.Scene.Name).Select(p => p + ":" + string.Join(" ",
+    static string Board(TestGame g) => string.Join("|", Host.Piles.Select(p => p + ":" + string.Join(" ",
         g.Cards(p).Select(c => c.index + (c.isFaceUp ? "u" : "d") + (c.GetComponent<CanvasGroup>().blocksRaycasts ? "*" : "")))));
 
     static SavedCard Saved(int index, Card.PileType type, int pile, int position, bool draggable) => new SavedCard

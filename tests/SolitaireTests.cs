@@ -145,8 +145,7 @@ public class SolitaireTests
     public void TheLastCardHomeWinsTheRound()
     {
         int hits = Manager.Hits.Count;
-        string[] ranks = { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
-        string Home(string suit, int count) => string.Join(" ", ranks.Take(count).Select(r => r + suit));
+        string Home(string suit, int count) => string.Join(" ", Host.Ranks.Take(count).Select(r => r + suit));
         using var game = Resume(0, "f1: " + Home("C", 13), "f2: " + Home("D", 13), "f3: " + Home("H", 13), "f4: " + Home("S", 12), "t1: KS");
         int won = GameManager.currentStatistics.RoundsWon;
         string screen = game.Do("drag t1 f4");

@@ -7,14 +7,12 @@ using Xunit;
 
 public class SpiderTests
 {
-    static readonly string[] Ranks = { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" };
-    static readonly string[] Piles = new[] { "stock" }.Concat(Enumerable.Range(1, 10).Select(i => "t" + i)).Concat(Enumerable.Range(1, 8).Select(i => "f" + i)).ToArray();
     const string Run12 = "KS QS JS 10S 9S 8S 7S 6S 5S 4S 3S 2S";
 
     /// <summary>Every card of every pile, bottom to top, face-down ones marked with *.</summary>
-    static string Board(TestGame game) => string.Join(" | ", Piles.Select(p => p + ":" + string.Join(" ", game.Cards(p).Select(c => (c.isFaceUp ? "" : "*") + Ranks[(int)c.rank] + "CDHS"[(int)c.suit]))));
+    static string Board(TestGame game) => string.Join(" | ", Host.Piles.Select(p => p + ":" + string.Join(" ", game.Cards(p).Select(c => (c.isFaceUp ? "" : "*") + Host.Ranks[(int)c.rank] + "CDHS"[(int)c.suit]))));
 
-    static Card[] All(TestGame game) => Piles.SelectMany(game.Cards).ToArray();
+    static Card[] All(TestGame game) => Host.Piles.SelectMany(game.Cards).ToArray();
 
     /// <summary>A saved round as the game writes it (see TestGame.Deal), resumed by play.</summary>
     static TestGame Resume(int suits, string rest, params string[] piles)

@@ -87,7 +87,7 @@ public sealed class TestGame : IDisposable
             for (int i = 1; i < words.Length; i++)
             {
                 string name = words[i].TrimStart('#', '*');
-                int rank = Array.IndexOf(new[] { "A", "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K" }, name.Substring(0, name.Length - 1));
+                int rank = Array.IndexOf(Host.Ranks, name.Substring(0, name.Length - 1));
                 int suit = "CDHS".IndexOf(name[name.Length - 1]);
                 Put(words[0], free.First(n => n % 52 / 4 == rank && (suits == 1 ? 3 : suits == 2 ? (n < 52 ? 3 : 2) : n % 4) == suit), name == words[i], i - 1);
             }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public const float Rad2Deg = 180f / PI;
 
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
-        public static float Lerp(float a, float b, float t) => a + (b - a) * t;
         public static float Repeat(float t, float length) => t - (float)Math.Floor(t / length) * length;
 
         /// <summary>The signed difference from a to b in degrees, between -180 and 180.</summary>
@@ -30,7 +29,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);

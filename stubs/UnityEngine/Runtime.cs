@@ -69,11 +69,6 @@ namespace UnityEngine
         {
             return max <= min ? min : random.Next(min, max);
         }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)random.NextDouble() * (max - min);
-        }
     }
 
     public static class SystemInfo

@@ -78,7 +78,6 @@ namespace UnityEngine
         {
             if (ReferenceEquals(parentTransform, null))
                 return;
-            children.Remove(this);
             parentTransform.children.Remove(this);
             if (index < 0)
                 index = 0;
