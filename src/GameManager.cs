@@ -344,9 +344,11 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			currentStatistics.RoundsWonInARow = 0;
 			currentStatistics.RoundTypesWinInARow = 0;
 		}
-		// Runs on every finish, win or loss. RoundsPlayed is only increased in FinishRound, so
-		// here it does not yet count this round.
+		// Runs on every finish, win or loss. RoundsPlayed does not yet count this round here.
 		CheckRegularAchievements();
+		// A won round is counted now, as it is not saved and may be left without FinishRound.
+		if (currentRound.DidWinRound)
+			currentStatistics.RoundsPlayed += 1;
 
 	}
 
@@ -418,8 +420,9 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			return;
 		
 		
-		currentRound.Hint();
+		// Set before the hint is played, as a hint that plays the last card finishes the round.
 		didUseHint = true;
+		currentRound.Hint();
 		Manager.Client.SendEventHit("Hint", "Tapped", string.Empty, -1, false); 
 
 	}
@@ -563,7 +566,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		currentSeed = -1;
 
 		if(currentRound != null) {
-			currentStatistics.RoundsPlayed += 1;
+			if (!currentRound.DidWinRound)
+				currentStatistics.RoundsPlayed += 1;
 			
 			currentRound.DestroyRound ();
 			currentRound = null;
@@ -761,7 +765,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 					SocialManager.instance.SubmitIncrementalAchievement("SPIDER_PLAYED_1000_ACHIEVEMENT_ID", currentStatistics.RoundsPlayed, 1000);
 					if (currentStatistics.RoundsPlayed <= 500)
 					{
-						SocialManager.instance.SubmitIncrementalAchievement("SPIDER_500_ACHIEVEMENT_ID", currentStatistics.RoundsPlayed, 500);
+						SocialManager.instance.SubmitIncrementalAchievement("SPIDER_PLAYED_500_ACHIEVEMENT_ID", currentStatistics.RoundsPlayed, 500);
 						if (currentStatistics.RoundsPlayed <= 100)
 						{
 							SocialManager.instance.SubmitIncrementalAchievement("SPIDER_PLAYED_100_ACHIEVEMENT_ID", currentStatistics.RoundsPlayed, 100);

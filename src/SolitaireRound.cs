@@ -12,10 +12,12 @@ public class SolitaireRound : GameRound
     
     /// <summary>
     /// Tap action: sends the card to the first foundation that accepts it, in pile order, and stops
-    /// after the first match whether or not the move succeeds.
+    /// after the first match whether or not the move succeeds. Only the top card of its pile goes.
     /// </summary>
     public override void ProcessCardAction(Card card)
     {
+        if (currentMap.GetPile(card.pileType).GetTopCard() != card.gameObject)
+            return;
         var origin = card.pileType;
         // Reads the card second from the top of the card's own pile before the move, so the
         // scoring knows whether the card being uncovered is still face down.
@@ -103,8 +105,8 @@ public class SolitaireRound : GameRound
             RecordDrawPileMove(fromPile, toPile, 1, visibleCards, drawPenalty);
         } else if (fromPile.type == Card.PileType.foundation)
         {
-            // A card leaving a foundation costs 15 points.
-            RecordMove(fromPile, new PileProperties(Card.PileType.foundation, currentMap.Piles[index].GetComponent<SolitaireFoundation>().index), 1, -15);
+            // A card moved from one foundation to another scores nothing.
+            RecordMove(fromPile, new PileProperties(Card.PileType.foundation, currentMap.Piles[index].GetComponent<SolitaireFoundation>().index), 1, 0);
         }
         
         FinishGame(IsVictory());
@@ -312,7 +314,8 @@ public class SolitaireRound : GameRound
             var cardUnderneathIsFlipped = lastCardBeforeDrop != null && !lastCardBeforeDrop.isFaceUp;
             if (pileTopCard != null && dropped.HasSameSuit(pileTopCard.GetComponent<Card>()))
             {
-                if (dropped.rank == pileTopCard.GetComponent<Card>().rank + 1)
+                // A foundation takes one card at a time.
+                if (cardCount == 1 && dropped.rank == pileTopCard.GetComponent<Card>().rank + 1)
                 {
                     // Moves using the top card's pile properties, which are the target foundation.
                     var success = currentMap.MoveCardToPile(dropped, pileTopCard.GetComponent<Card>().pileType, 0f);
@@ -326,9 +329,9 @@ public class SolitaireRound : GameRound
                         }
                         else
                         {
-                            // Moves from the draw pile or another foundation onto a foundation are
-                            // recorded at 10, with no reveal bonus.
-                            RecordMove(fromPile, toPile, 1, 10);
+                            // A move from the draw pile is recorded at the 10 it scores, with no
+                            // reveal bonus; one from another foundation scores nothing.
+                            RecordMove(fromPile, toPile, 1, fromPile.type == Card.PileType.draw ? 10 : 0);
                         }
                     }
                 }
@@ -348,7 +351,7 @@ public class SolitaireRound : GameRound
                         }
                         else
                         {
-                            RecordMove(fromPile, toPile, 1, 10);
+                            RecordMove(fromPile, toPile, 1, fromPile.type == Card.PileType.draw ? 10 : 0);
                         }
                     }
                 }

@@ -75,10 +75,6 @@ public class SpiderRound: GameRound
         }
 
         CurrentScore += 100;
-
-        // Filling the last free foundation makes GetAvailableFoundationIndex return -1, which is
-        // the victory test.
-        CheckForVictory();
     }
 
     private void Map_OnCardMovedToPile(PileProperties origin, PileProperties destination)
@@ -309,6 +305,11 @@ public class SpiderRound: GameRound
 
         if (dropped.pileType.type == Card.PileType.foundation)
             RecordFoundationMove(newPileType, dropped.pileType, (13 - cardCountMoving), cardWasFlippedAtFoundation, 100);
+
+        // Filling the last free foundation makes GetAvailableFoundationIndex return -1, which is
+        // the victory test. Checked once the move has taken its point, so a win reports the
+        // score the round ends with.
+        CheckForVictory();
     }
 
     private void TryDiscardCards(ref Card dropped, PileProperties fromPile, PileProperties toPile)
@@ -431,6 +432,8 @@ public class SpiderRound: GameRound
             if (movedCards[i].GetComponent<Card>().pileType.type == Card.PileType.foundation)
                 RecordFoundationMove(new PileProperties(Card.PileType.tableau, i), movedCards[i].GetComponent<Card>().pileType, 13, hiddenUnderRun[i], 100);
         }
+
+        CheckForVictory();
     }
 
     public override bool IsVictory()

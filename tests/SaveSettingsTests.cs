@@ -68,7 +68,7 @@ public class SaveSettingsTests
         using (var g = new TestGame(Scenes.Solitaire, folder))
         {
             GameStatistics s = GameManager.currentStatistics;
-            Assert.Equal((1, 1, 0, false), (s.RoundsPlayed, s.RoundsWon, s.RoundsWonInARow, s.DidWinLastRound));
+            Assert.Equal((2, 1, 0, false), (s.RoundsPlayed, s.RoundsWon, s.RoundsWonInARow, s.DidWinLastRound));
         }
     }
 

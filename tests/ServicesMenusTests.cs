@@ -43,12 +43,12 @@ public class ServicesMenusTests
     static string[] NewHits(int from) => Hits.Hits.Skip(from).ToArray();
 
     [Theory]
-    [InlineData(Scenes.Solitaire, "SOLITAIRE_", "DRAW_1")]
-    [InlineData(Scenes.Spider, "SPIDER_", "4_SUITS")]
-    public void SignedInWinReachesTheGamesService(string scene, string prefix, string kind)
+    [InlineData(Scenes.Solitaire, "SOLITAIRE_", "DRAW_1", "SOLITAIRE_WINS_500")]
+    [InlineData(Scenes.Spider, "SPIDER_", "4_SUITS", "SPIDER_500")]
+    public void SignedInWinReachesTheGamesService(string scene, string prefix, string kind, string wins500)
     {
         string completed = prefix + kind + "_ACHIEVEMENT_ID", board = prefix + kind + "_LEADERBOARD_ID";
-        string wins = prefix + "WINS_25_ACHIEVEMENT_ID", played = prefix + "PLAYED_100_ACHIEVEMENT_ID";
+        string wins = wins500 + "_ACHIEVEMENT_ID", played = prefix + "PLAYED_500_ACHIEVEMENT_ID";
         using var game = new TestGame(scene);
         Assert.IsType<PlayGamesPlatform>(Social.Active);
         Assert.True(Social.localUser.authenticated);
@@ -309,7 +309,7 @@ public class ServicesMenusTests
         var pointer = new PointerEventData { pointerDrag = ace.gameObject };
         ace.OnBeginDrag(pointer);
         drop.OnDrop(pointer);
-        Assert.Equal(stack, ace.pileType.type == Card.PileType.foundation);
+        Assert.Equal(stack, ace.transform.parent == drop.transform);
         ace.OnEndDrag(pointer);
     }
 }

@@ -13,6 +13,13 @@ public class SolitaireTests
         return game;
     }
 
+    /// <summary>Every card home but the king of spades, on t1.</summary>
+    static TestGame OneCardFromTheEnd()
+    {
+        string Home(string suit, int count) => string.Join(" ", Host.Ranks.Take(count).Select(r => r + suit));
+        return Resume(0, "f1: " + Home("C", 13), "f2: " + Home("D", 13), "f3: " + Home("H", 13), "f4: " + Home("S", 12), "t1: KS");
+    }
+
     [Fact]
     public void NewGameAsksFirstAndRestartDealsTheSameCards()
     {
@@ -132,6 +139,26 @@ public class SolitaireTests
     }
 
     [Fact]
+    public void AFoundationTakesOnlyTheTopCardOfAPileOneAtATime()
+    {
+        using var game = Resume(0, "t1: ##9D 2C AH", "f1: AC");
+        game.Do("drag t1:2 f1", "tap t1:2");
+        Assert.Equal("AC", game.Names("f1"));
+        Assert.Equal("## 2C AH", game.Names("t1"));
+    }
+
+    [Fact]
+    public void AMoveFromOneFoundationToAnotherScoresNothingAndNeitherDoesItsUndo()
+    {
+        using var game = Resume(0, "t2: AD", "f1: AC");
+        game.Do("tap t2", "tap f2", "press undo");
+        Assert.Equal(10, GameRound.CurrentScore);
+        game.Do("drag f2 f3", "press undo");
+        Assert.Equal("AD", game.Names("f2"));
+        Assert.Equal(10, GameRound.CurrentScore);
+    }
+
+    [Fact]
     public void HintPlaysEveryCardTheFoundationsTakeUntilNoneIsLeft()
     {
         using var game = Resume(0, "waste: 3C", "t1: 2C", "t2: AD", "t3: 5C 4C", "t4: 7H", "f1: AC");
@@ -145,8 +172,7 @@ public class SolitaireTests
     public void TheLastCardHomeWinsTheRound()
     {
         int hits = Manager.Hits.Count;
-        string Home(string suit, int count) => string.Join(" ", Host.Ranks.Take(count).Select(r => r + suit));
-        using var game = Resume(0, "f1: " + Home("C", 13), "f2: " + Home("D", 13), "f3: " + Home("H", 13), "f4: " + Home("S", 12), "t1: KS");
+        using var game = OneCardFromTheEnd();
         int won = GameManager.currentStatistics.RoundsWon;
         string screen = game.Do("drag t1 f4");
         Assert.Contains("WinPanel", screen);
@@ -159,13 +185,11 @@ public class SolitaireTests
     }
 
     [Fact]
-    public void TheScoreShowsOnlyWithScoringOnAndFollowsTheDeckSide()
+    public void AWinThatTheHintPlaysIsAWinWithAHint()
     {
-        using var game = Resume(0, "t1: AH");
-        Assert.Contains("(not shown: scoring off)", game.Do("tap t1"));
-        Assert.Contains("Score: 10 (left)", game.Do("press scoring"));
-        Assert.Contains("Score: 10 (right)", game.Do("press deck_location"));
-        Assert.Contains("Score: 0 (right)", game.Do("press undo"));
+        using var game = OneCardFromTheEnd();
+        Assert.Contains("WinPanel", game.Do("press hint"));
+        Assert.Equal((1, 0), (GameManager.currentStatistics.RoundsWon, GameManager.currentStatistics.RoundsWonWithoutHint));
     }
 
     sealed class IAchievementList

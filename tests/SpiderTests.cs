@@ -177,7 +177,7 @@ public class SpiderTests
         Assert.Equal(1, GameManager.currentStatistics.RoundsWon);
         Assert.Equal(series, GameManager.currentStatistics.RoundTypesWinInARow);
         Assert.Contains($"achievement SPIDER_{suits}_SUIT{(suits > 1 ? "S" : "")}_ACHIEVEMENT_ID progress 100", screen);
-        Assert.Contains($"reported to SPIDER_{suits}_SUITS_LEADERBOARD_ID", screen);
+        Assert.Contains($"score {GameRound.CurrentScore} reported to SPIDER_{suits}_SUITS_LEADERBOARD_ID", screen);
         Social.LoadAchievements(all => Assert.Equal(wins + 1, all.Where(a => a.id == "SPIDER_WINS_25_ACHIEVEMENT_ID").Sum(a => ((PlayGamesAchievement)a).currentSteps)));
         Assert.Equal(hits + 1, SA.Analytics.Google.Manager.Hits.Count(h => h.StartsWith("event category=Win ")));
     }
