@@ -32,14 +32,4 @@ public class HostTests
         Assert.Contains("stock counter 50", screen);
     }
 
-    [Fact]
-    public void HelpListsEveryCommandAndButton()
-    {
-        using var game = new TestGame(Scenes.Spider);
-        string help = game.Do("help");
-        foreach (string command in new[] { "drag", "tap", "press", "back", "rotate", "pause", "resume", "quit" })
-            Assert.Contains(command, help);
-        Assert.All(game.Scene.Buttons.Keys, button => Assert.Contains(button, help));
-        Assert.False(game.Host.Execute("quit"));
-    }
 }

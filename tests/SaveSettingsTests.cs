@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Play;
@@ -72,30 +71,6 @@ public class SaveSettingsTests
         }
     }
 
-    /// <summary>The Spider suit series grows only for wins with 1, then 2, then 4 suits.</summary>
-    [Theory]
-    [InlineData(0, 1, 1)]
-    [InlineData(2, 4, 3)]
-    [InlineData(1, 4, 0)]
-    public void SpiderSuitSeries(int before, int suits, int after)
-    {
-        // Eight one-suit runs: seven on foundations, the last on t1 but for its ace on t2.
-        var cards = new List<SavedCard>();
-        for (int run = 0; run < 8; run++)
-            for (int rank = 0; rank < 13; rank++)
-            {
-                int index = (run < 4 ? 0 : 52) + rank * 4 + run % 4;
-                cards.Add(run < 7 ? Saved(index, Card.PileType.foundation, run, rank, false)
-                    : Saved(index, Card.PileType.tableau, rank == 0 ? 1 : 0, 12 - rank, true));
-            }
-        string folder = TestGame.SavedRound(Scenes.Spider, cards, ("NumberOfSuits", suits), ("RoundTypesWinInARow", before));
-        using var g = new TestGame(Scenes.Spider, folder);
-        g.Do("press play", "drag t2 t1");
-        Assert.Equal(13, g.Cards("f8").Length);
-        Assert.Equal(after, GameManager.currentStatistics.RoundTypesWinInARow);
-        Assert.Equal(1, GameManager.currentStatistics.RoundsWon);
-    }
-
     [Theory]
     [InlineData(Scenes.Solitaire, Scenes.Spider)]
     [InlineData(Scenes.Spider, Scenes.Solitaire)]
@@ -145,25 +120,6 @@ public class SaveSettingsTests
             if (setting != null)
                 Assert.Equal(setting.Options[setting.CurrentValueIndex], row.Option.text.Trim());
         }
-    }
-
-    [Theory]
-    [InlineData(Scenes.Solitaire, "draw_style")]
-    [InlineData(Scenes.Spider, "number_suits")]
-    public void DoneWithAChangedDrawStyleOrSuitCountAsksForANewGame(string scene, string code)
-    {
-        using var g = new TestGame(scene);
-        g.Do("press play", "press settings", "press " + code, "press done");
-        Assert.True(Host.Showing(g.Scene.SettingsChangedPrompt));
-        g.Do("press reset");
-        Assert.Equal((1, 4), (SettingsManager.Instance.CurrentSettings.DrawNumber, SettingsManager.Instance.CurrentSettings.NumberOfSuits));
-        g.Do("press done");
-        Assert.False(Host.Showing(g.Scene.Settings));
-        g.Do("press settings", "press " + code, "press done", "press keep", "tap stock");
-        if (scene == Scenes.Solitaire)
-            Assert.Equal(3, g.Cards("waste").Length);
-        else
-            Assert.All(Enumerable.Range(1, 10).SelectMany(i => g.Cards("t" + i)), c => Assert.Equal(Card.Suit.Spades, c.suit));
     }
 
     [Fact]

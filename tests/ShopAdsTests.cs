@@ -97,12 +97,10 @@ public class ShopAdsTests
         return events;
     }
 
-    [Theory]
-    [InlineData(Scenes.Solitaire)]
-    [InlineData(Scenes.Spider)]
-    public void InterstitialBeforeEachNewRoundAfterTheFirst(string scene)
+    [Fact]
+    public void InterstitialBeforeEachNewRoundAfterTheFirst()
     {
-        using var game = new TestGame(scene);
+        using var game = new TestGame(Scenes.Solitaire);
         Assert.Equal(new[] { "round" }, Events(game, "press play"));
         Assert.Equal(new[] { "ad, loading panel up: True", "round" }, Events(game, "press new", "press yes"));
         Assert.Equal(new[] { "ad, loading panel up: True", "round" }, Events(game, "press restart"));

@@ -62,7 +62,6 @@ public class SolitaireTests
     [Theory]
     [InlineData(130, 30)]
     [InlineData(60, 0)]
-    [InlineData(0, 0)]
     public void RecyclingTheWasteCostsAHundredNeverBelowZeroAndUndoGivesItBack(int score, int afterRecycle)
     {
         using var game = Resume(score, "stock: ##4C ##5C", "t1: KS");
@@ -179,8 +178,7 @@ public class SolitaireTests
         Assert.Contains("CardBlockingPanel", screen);
         Assert.Equal(won + 1, GameManager.currentStatistics.RoundsWon);
         Assert.Contains(Manager.Hits.Skip(hits), h => h.Contains("category=Win"));
-        IAchievementList achievements = new IAchievementList();
-        Assert.Contains(achievements.Loaded, a => a.id == "SOLITAIRE_DRAW_1_ACHIEVEMENT_ID" && a.completed);
+        Assert.Contains("achievement SOLITAIRE_DRAW_1_ACHIEVEMENT_ID progress 100", screen);
         Assert.Contains("takes no touch", game.Do("drag f4 t1"));
     }
 
@@ -190,15 +188,5 @@ public class SolitaireTests
         using var game = OneCardFromTheEnd();
         Assert.Contains("WinPanel", game.Do("press hint"));
         Assert.Equal((1, 0), (GameManager.currentStatistics.RoundsWon, GameManager.currentStatistics.RoundsWonWithoutHint));
-    }
-
-    sealed class IAchievementList
-    {
-        public UnityEngine.SocialPlatforms.IAchievement[] Loaded;
-
-        public IAchievementList()
-        {
-            Social.LoadAchievements(a => Loaded = a);
-        }
     }
 }

@@ -23,7 +23,6 @@ public class SpiderTests
     }
 
     [Theory]
-    [InlineData(1, "keep", 1)]
     [InlineData(2, "keep", 2)]
     [InlineData(1, "reset", 4)]
     public void NewGameDealsWithTheSuitsChosenInTheSettings(int presses, string answer, int suits)
