@@ -35,7 +35,8 @@ namespace Play
             var help = new StringBuilder();
             help.AppendLine("drag <pile>[:n] <pile>   drag the top card (or the n-th from the top, with the cards on it) onto a pile");
             help.AppendLine("tap <pile>[:n]           tap a card (tapping the stock deals)");
-            help.AppendLine("press <button>           press a button:");
+            help.AppendLine("                         (drag and tap refuse a card under a menu, and any but the top one on the stock and foundations)");
+            help.AppendLine("press <button>           press a button while it is showing (its menu on top; the game's while no menu covers the board):");
             foreach (KeyValuePair<string, string> button in scene.ButtonHelp)
                 help.AppendLine("    " + button.Key.PadRight(22) + button.Value);
             help.AppendLine("back                     the back key");
@@ -137,7 +138,16 @@ namespace Play
         {
             if (!Scene.Buttons.TryGetValue(name, out Action press))
                 throw new ArgumentException("No button " + name + "; type help for the list.");
-            press();
+            if (Scene.ButtonMenu[name] == TopMenu)
+                press();
+            else
+                Console.WriteLine("The " + name + " button is not showing.");
+        }
+
+        /// <summary>The menu a finger reaches: the last one showing in the canvas's drawing (sibling) order.</summary>
+        AnimatedMenu TopMenu
+        {
+            get { return Scene.Menus.Where(Showing).OrderBy(m => m.transform.GetSiblingIndex()).LastOrDefault(); }
         }
 
         void Rotate(string name)
@@ -215,43 +225,62 @@ namespace Play
             }
         }
 
-        bool TakesInput(Card card)
+        /// <summary>The board is under the game screen alone: no menu over it, no blocking or loading panel.</summary>
+        bool BoardCovered
         {
-            return !InputBlocked && card.GetComponent<CanvasGroup>().blocksRaycasts;
+            get { return InputBlocked || TopMenu != Scene.GameUI; }
         }
 
+        /// <summary>A finger reaches a card on an uncovered board where the card on it doesn't lie squared on it (as on the stock and the foundations).</summary>
+        bool Reaches(Pile pile, Card card)
+        {
+            Card above = pile.GetCardAtPosition(card.transform.GetSiblingIndex() + 1);
+            return !BoardCovered && (above == null || (Vector2)above.transform.localPosition != (Vector2)card.transform.localPosition);
+        }
+
+        /// <summary>A drag on a card that blocks no raycasts goes on to what lies under it, the pile's collider, as the event system passes it on.</summary>
         void Drag(string from, string to)
         {
-            Card card = CardAt(from, out Pile _);
+            Card card = CardAt(from, out Pile pile);
             Pile target = PileNamed(to);
-            if (!TakesInput(card))
+            if (!Reaches(pile, card))
             {
                 Console.WriteLine("That card takes no touch.");
                 return;
             }
-            var pointer = new PointerEventData { position = card.transform.position, pressPosition = card.transform.position, pointerDrag = card.gameObject };
-            card.OnBeginDrag(pointer);
+            PileCollider under = pile.transform.parent.GetComponentInChildren<PileCollider>();
+            bool onCard = card.GetComponent<CanvasGroup>().blocksRaycasts;
+            var pointer = new PointerEventData { position = card.transform.position, pressPosition = card.transform.position, pointerDrag = onCard ? card.gameObject : under.gameObject };
+            if (onCard)
+                card.OnBeginDrag(pointer);
+            else
+                under.OnBeginDrag(pointer);
+            Card dragged = pointer.pointerDrag.GetComponent<Card>();
             pointer.position = target.transform.position;
-            card.OnDrag(pointer);
+            if (dragged != null)
+                dragged.OnDrag(pointer);
             GameObject top = target.GetTopCard();
             CardDrop drop = top != null ? top.GetComponentInChildren<CardDrop>() : null;
             if (drop != null && top.GetComponent<CanvasGroup>().blocksRaycasts && drop.DropActive)
                 drop.OnDrop(pointer);
             else
                 target.transform.parent.GetComponentInChildren<PileCollider>().OnDrop(pointer);
-            card.OnEndDrag(pointer);
+            if (dragged != null)
+                dragged.OnEndDrag(pointer);
         }
 
         void Tap(string reference)
         {
             if (reference == "stock")
             {
-                if (!InputBlocked)
+                if (!BoardCovered)
                     Scene.Manager.DrawCards();
+                else
+                    Console.WriteLine("That card takes no touch.");
                 return;
             }
-            Card card = CardAt(reference, out Pile _);
-            if (TakesInput(card))
+            Card card = CardAt(reference, out Pile pile);
+            if (Reaches(pile, card) && card.GetComponent<CanvasGroup>().blocksRaycasts)
                 card.OnTap();
             else
                 Console.WriteLine("That card takes no touch.");

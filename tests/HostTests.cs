@@ -1,5 +1,6 @@
 using System.Linq;
 using Play;
+using UnityEngine;
 using Xunit;
 
 public class HostTests
@@ -41,5 +42,57 @@ public class HostTests
             Assert.Contains(command, help);
         Assert.All(game.Scene.Buttons.Keys, button => Assert.Contains(button, help));
         Assert.False(game.Host.Execute("quit"));
+    }
+
+    [Fact]
+    public void APressOnAButtonThatIsNotShowingChangesNothing()
+    {
+        using var game = new TestGame(Scenes.Solitaire);
+        Assert.Contains("The apply button is not showing.", game.Do("press apply"));
+        Assert.DoesNotContain("shared", game.Do("press share"));
+        game.Do("press play", "press draw_style");
+        Assert.Equal(1, SettingsManager.Instance.CurrentSettings.DrawNumber);
+        game.Do("press settings", "press draw_style", "press done");
+        string deal = game.Layout();
+        Assert.EndsWith("showing: SettingsChangedPrompt, GameUI, SettingsMenu", game.Do("press yes").TrimEnd());
+        Assert.Equal(deal, game.Layout());
+        Assert.EndsWith("showing: GameUI", game.Do("press reset", "press shop", "press done").TrimEnd());
+    }
+
+    [Fact]
+    public void TouchReachesNoCardUnderAMenuAndOnlyTheTopOfASquaredPile()
+    {
+        using var game = new TestGame(Scenes.Solitaire, TestGame.SavedRound(Scenes.Solitaire, TestGame.Deal(Scenes.Solitaire, 4, "stock", "f1 AC 2C 3C", "t1 3D")));
+        game.Do("press play", "press settings", "tap stock", "tap t1");
+        Assert.Empty(game.Cards("waste"));
+        Assert.Equal("3D", game.Names("t1"));
+        Assert.Contains("takes no touch", game.Do("press done", "drag f1:2 t1"));
+        Assert.Equal("AC 2C 3C", game.Names("f1"));
+    }
+
+    [Fact]
+    public void ADragOnACardThatTakesNoTouchGoesToThePileUnderIt()
+    {
+        using var game = new TestGame(Scenes.Spider, TestGame.SavedRound(Scenes.Spider, TestGame.Deal(Scenes.Spider, 4, "stock", "t3 *7C 10H", "t4 10D", "t5 9C"), ("NumberOfSuits", 4)));
+        game.Do("press play", "drag t5 t3", "drag t3:2 t4");
+        Assert.Equal("10D 9C", game.Names("t4"));
+        Assert.Equal("## 10H", game.Names("t3"));
+    }
+
+    [Fact]
+    public void TimeSpentPausedDoesNotReachTheClock()
+    {
+        using var game = new TestGame(Scenes.Spider);
+        game.Do("press play", "pause");
+        float start = game.Scene.Manager.gameTime;
+        float FourSeconds()
+        {
+            Engine.RunFrame(4f);
+            return game.Scene.Manager.gameTime - start;
+        }
+        Assert.Equal(0f, FourSeconds());
+        Engine.SendApplicationMessage("OnApplicationPause", false);
+        Assert.Equal(Time.maximumDeltaTime, FourSeconds(), 3);
+        Assert.Equal(Time.maximumDeltaTime + 4f, FourSeconds(), 3);
     }
 }

@@ -23,7 +23,7 @@ public class SaveSettingsTests
         using (var g = new TestGame(scene))
         {
             folder = g.PrefsFolder;
-            g.Do("press play", "press scoring");
+            g.Do("press play", "press settings", "press scoring", "press done");
             deal = Board(g);
             g.Do("tap stock");
             g.Scene.Manager.moves = 7;
@@ -112,7 +112,7 @@ public class SaveSettingsTests
                 g.Do("press " + setting.ShortCode);
             AssertToggled(g, size);
             Assert.Equal(scene == Scenes.Spider ? (1, 1) : (3, 4), (SettingsManager.Instance.CurrentSettings.DrawNumber, SettingsManager.Instance.CurrentSettings.NumberOfSuits));
-            g.Do("press keep", "quit");
+            g.Do("press done", "press keep", "quit");
         }
         using (var g = new TestGame(scene, folder))
         {
@@ -202,7 +202,7 @@ public class SaveSettingsTests
         }
         g.Do("rotate landscape");
         AssertLayout(landscape, 0);
-        g.Do("press landscape_mode");
+        g.Do("press settings", "press landscape_mode", "press done");
         AssertLayout(1880 / 11f, 1);
         g.Do("rotate portrait");
         AssertLayout(portrait, 0);
@@ -211,7 +211,7 @@ public class SaveSettingsTests
         if (scene == Scenes.Solitaire)
         {
             var map = (SolitaireMap)manager.maps[1];
-            string screen = g.Do("press scoring", "press deck_location");
+            string screen = g.Do("press settings", "press scoring", "press deck_location", "press done");
             Assert.Contains("(right)", screen);
             Assert.Equal(1, map.stockDrawPiles.transform.GetSiblingIndex());
             Assert.Equal(2, map.stockPile.transform.GetSiblingIndex());
@@ -226,7 +226,7 @@ public class SaveSettingsTests
         using (var g = new TestGame(Scenes.Spider))
         {
             folder = g.PrefsFolder;
-            g.Do("press play", "press scoring", "press new", "press yes", "quit");
+            g.Do("press play", "press settings", "press scoring", "press done", "press new", "press yes", "quit");
         }
         var parts = new SceneParts { Name = Scenes.Spider };
         MethodInfo build = typeof(Scenes).GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Static);

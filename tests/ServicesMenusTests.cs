@@ -52,14 +52,14 @@ public class ServicesMenusTests
         using var game = new TestGame(scene);
         Assert.IsType<PlayGamesPlatform>(Social.Active);
         Assert.True(Social.localUser.authenticated);
-        game.Do("press play", "press scoring");
+        game.Do("press play", "press settings", "press scoring", "press done");
         int winSteps = Steps(wins), playedSteps = Steps(played);
         GameRound.CurrentScore = 7919;
         Win(game);
         Assert.Equal(100, Held(completed).percentCompleted);
         Assert.Equal(winSteps + 1, Steps(wins));
         Assert.Equal(playedSteps + 1, Steps(played));
-        string shown = game.Do("press achievements", "press leaderboard", "press view-leaderboard");
+        string shown = game.Do("press view-leaderboard", "press continue", "press close-promo", "press menu", "press achievements", "press leaderboard");
         Assert.Contains("achievement " + completed + ": 100%", shown);
         Assert.Matches("leaderboard " + board + ":.* 7919\n", shown);
         Assert.Equal(2, shown.Split("[social] leaderboard UI").Length - 1);
@@ -83,7 +83,7 @@ public class ServicesMenusTests
     public void NotSignedInSubmissionsOnlyLog()
     {
         using var game = new TestGame(Scenes.Solitaire);
-        game.Do("press play", "press scoring");
+        game.Do("press play", "press settings", "press scoring", "press done");
         var service = new SignedOut();
         Social.Active = service;
         string log = Win(game) + game.Do("press view-leaderboard");
@@ -104,6 +104,8 @@ public class ServicesMenusTests
     public void ShareRunsTheFacebookChainAndSendsTheSocialHit()
     {
         using var game = new TestGame(Scenes.Spider);
+        game.Do("press play");
+        Win(game);
         FacebookLoggedOut();
         int hits = Hits.Hits.Count;
         string log = game.Do("press share");
@@ -116,6 +118,8 @@ public class ServicesMenusTests
     public void ShareStopsWhenFacebookFailsToInitialise()
     {
         using var game = new TestGame(Scenes.Solitaire);
+        game.Do("press play");
+        Win(game);
         FacebookLoggedOut();
         FacebookManager.Instance.AppID = string.Empty;
         int hits = Hits.Hits.Count;
@@ -134,9 +138,10 @@ public class ServicesMenusTests
         using (game)
         {
             Assert.Contains("tracking started\n[analytics] tracking id UA-00000000-0", start);
-            game.Do("press play", "press hint", "press restart", "press menu", "back", "press settings", "press done", "rotate landscape", "press landscape_mode",
-                "press bug", "press extras", "press tutorial", "press rate", "press leaderboard", "press leaderboard-after-win", "press promo");
+            game.Do("press play", "press hint", "press restart", "press menu", "press extras", "press tutorial", "press rate", "press leaderboard", "back",
+                "press settings", "rotate landscape", "press landscape_mode", "press done");
             Win(game);
+            game.Do("press bug", "press leaderboard-after-win", "press continue", "press promo");
             string[] sent = NewHits(hits).Select(h => h.Split(' ')[1]).ToArray();
             string[] events = { "Portrait", "NewGame", "Hint", "Restart", "MainMenu", "SettingsInGame", "LandscapeStandard", "LandscapeCompact",
                 "BugReport", "Extras", "Tutorial", "RateThisApp", "Leaderboard", "ViewLeaderboardAfterWin", "ViewedCrossPromotedApp", "Win" };
@@ -148,6 +153,8 @@ public class ServicesMenusTests
     public void WinMenuButtonsOpenTheirAddresses()
     {
         using var game = new TestGame(Scenes.Solitaire);
+        game.Do("press play");
+        Win(game);
         string[] opened = Enumerable.Range(0, 5).Select(i => game.Do("press game " + i).Split('\n')[0]).ToArray();
         Assert.All(opened, line => Assert.StartsWith("[device] open https://play.google.com/store/apps/", line));
         Assert.Equal(5, opened.Distinct().Count());

@@ -44,8 +44,8 @@ public class SolitaireTests
     [Fact]
     public void UndoingTheLastShortDrawOfThreeReturnsOnlyTheCardsItDrew()
     {
-        using var game = Resume(0, "stock: ##2C ##3C ##4C ##5C", "t1: KS");
-        game.Do("press draw_style", "tap stock", "tap stock");
+        using var game = new TestGame(Scenes.Solitaire, TestGame.SavedRound(Scenes.Solitaire, TestGame.Deal(Scenes.Solitaire, 4, null, "stock: ##2C ##3C ##4C ##5C", "t1: KS"), ("DrawNumber", 3)));
+        game.Do("press play", "tap stock", "tap stock");
         Assert.Equal("5C 4C 3C 2C", game.Names("waste"));
         game.Do("press undo");
         Assert.Equal("5C 4C 3C", game.Names("waste"));
@@ -163,9 +163,9 @@ public class SolitaireTests
     {
         using var game = Resume(0, "t1: AH");
         Assert.Contains("(not shown: scoring off)", game.Do("tap t1"));
-        Assert.Contains("Score: 10 (left)", game.Do("press scoring"));
+        Assert.Contains("Score: 10 (left)", game.Do("press settings", "press scoring"));
         Assert.Contains("Score: 10 (right)", game.Do("press deck_location"));
-        Assert.Contains("Score: 0 (right)", game.Do("press undo"));
+        Assert.Contains("Score: 0 (right)", game.Do("press done", "press undo"));
     }
 
     sealed class IAchievementList

@@ -89,8 +89,9 @@ public class SpiderTests
         Assert.Equal(new[] { "##", "9H", "8S" }, game.Cards("t1").Select(Host.Name));
         Assert.Equal(new[] { "4C" }, game.Cards("t2").Select(Host.Name));
         Assert.Equal(499, GameRound.CurrentScore);
-        Assert.Contains("takes no touch", game.Do("drag t3:3 t4"));
-        Assert.Contains("takes no touch", game.Do("drag t5:2 t4"));
+        string board = Board(game);
+        game.Do("drag t3:3 t4", "drag t5:2 t4");
+        Assert.Equal(board, Board(game));
         game.Do("drag t3:2 t6");
         Assert.Equal(new[] { "10S", "9S" }, game.Cards("t6").Select(Host.Name));
         Assert.Equal(new[] { "##", "JD" }, game.Cards("t3").Select(Host.Name));
@@ -106,7 +107,7 @@ public class SpiderTests
         Assert.Equal(13, game.Cards("f2").Length);
         Assert.Equal(new[] { "9S" }, game.Cards("t1").Select(Host.Name));
         Assert.Equal(new[] { "3S" }, game.Cards("t2").Select(Host.Name));
-        Assert.Contains("Score: 599 | ", game.Do("press scoring"));
+        Assert.Contains("Score: 599 | ", game.Do("press settings", "press scoring", "press done"));
     }
 
     [Fact]
@@ -171,7 +172,7 @@ public class SpiderTests
         int hits = SA.Analytics.Google.Manager.Hits.Count(h => h.StartsWith("event category=Win "));
         int wins = 0;
         Social.LoadAchievements(all => wins = all.Where(a => a.id == "SPIDER_WINS_25_ACHIEVEMENT_ID").Sum(a => ((PlayGamesAchievement)a).currentSteps));
-        game.Do("press scoring");
+        game.Do("press settings", "press scoring", "press done");
         string screen = game.Do("drag t2 t1");
         Assert.EndsWith("showing: WinPanel, GameUI, CardBlockingPanel", screen.Trim());
         Assert.Equal(1, GameManager.currentStatistics.RoundsWon);

@@ -20,6 +20,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static List<GameObject> loadOrder;
         static int suspended;
+        static bool paused, wasPaused;
 
         /// <summary>Unity logs an exception thrown by a script and goes on; tests set this to fail instead.</summary>
         public static bool RethrowErrors;
@@ -108,6 +109,7 @@ namespace UnityEngine
             routines.Clear();
             destroyQueue.Clear();
             Input.pressed.Clear();
+            paused = wasPaused = false;
         }
 
         internal static void Register(GameObject go)
@@ -244,6 +246,11 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationFocus, OnApplicationPause (with their flag) or OnApplicationQuit to every script, as the device does.</summary>
         public static void SendApplicationMessage(string name, params object[] args)
         {
+            if (name == "OnApplicationPause")
+            {
+                paused = (bool)args[0];
+                wasPaused |= paused;
+            }
             foreach (Behaviour b in Behaviours(roots.ToArray()))
             {
                 if (b.awoken && !b.destroyed && b.gameObject.activeInHierarchy)
@@ -266,9 +273,18 @@ namespace UnityEngine
             Screen.orientation = orientation;
         }
 
-        /// <summary>Start for scripts not yet started, Update, coroutines, then the destroys of this frame.</summary>
+        /// <summary>
+        /// Start for scripts not yet started, Update, coroutines, then the destroys of this frame.
+        /// No frame runs while the application is paused; the first after it lasts at most
+        /// Time.maximumDeltaTime.
+        /// </summary>
         public static void RunFrame(float deltaTime)
         {
+            if (paused)
+                return;
+            if (wasPaused)
+                deltaTime = Math.Min(deltaTime, Time.maximumDeltaTime);
+            wasPaused = false;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;

@@ -23,6 +23,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
+        public static float maximumDeltaTime { get; set; } = 1f / 3f;
     }
 
     /// <summary>A phone in portrait at start; the host changes it through Engine.SetScreen.</summary>
