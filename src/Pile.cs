@@ -243,7 +243,7 @@ public abstract class Pile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDr
     {}
 
     public void TryDragMovableCards(PointerEventData eventData){
-        if (GameManager.itemBeingDragged == null && GetTopCard () != null) {
+        if (GameManager.itemBeingDragged == null && GetMovableCards().Count > 0) {
             Vector2 localPoint;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(GetComponent<RectTransform>().parent.GetComponent<RectTransform>(),eventData.position,eventData.pressEventCamera,out localPoint);
             if (localPoint.y > GetMovableCards()[0].transform.localPosition.y) {
