@@ -85,8 +85,8 @@ public class AnimatedMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With playAnimation false the canvas is set at once and the Default state is jumped to its
-	/// end; this path assumes an Animator is present.
+	/// With playAnimation false the canvas is set at once and, with an Animator, the Default state
+	/// is jumped to its end.
 	/// </summary>
 	public void SetMenuActive(bool active, bool playAnimation) {
 		if (menu == null || animator == null)
@@ -98,12 +98,14 @@ public class AnimatedMenu : MonoBehaviour
 
 		if (!playAnimation) {
 			menu.enabled = active;
-			if (!animator.HasState(0, Animator.StringToHash("Default")))
-				print ("Animated Menu needs a Default state!");
+			if (animator != null) {
+				if (!animator.HasState(0, Animator.StringToHash("Default")))
+					print ("Animated Menu needs a Default state!");
 
-			// Normalized time 1 puts the Default state at its last frame, so no transition is
-			// visibly played.
-			animator.Play("Default", 0, 1f);
+				// Normalized time 1 puts the Default state at its last frame, so no transition is
+				// visibly played.
+				animator.Play("Default", 0, 1f);
+			}
 		}
 
 		if (active) {

@@ -51,8 +51,8 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 				rectTransform = GetComponent<RectTransform>();
 			}
 			rectTransform.localRotation = value ? 
-				Quaternion.Euler(new Vector3(rectTransform.localRotation.x, 0, rectTransform.localRotation.z)) : 
-				Quaternion.Euler(new Vector3(rectTransform.localRotation.x, -180, rectTransform.localRotation.z));
+				Quaternion.Euler(new Vector3(rectTransform.localEulerAngles.x, 0, rectTransform.localEulerAngles.z)) : 
+				Quaternion.Euler(new Vector3(rectTransform.localEulerAngles.x, -180, rectTransform.localEulerAngles.z));
 		}
 	}
 
@@ -174,10 +174,13 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	}
 
 	/// <summary>
-	/// Label layout is applied only once settings exist. Example: a 140 x 200 card gives xPos 28
-	/// and yPos -32.
+	/// Does nothing until assets are loaded. Label layout is applied only once settings exist.
+	/// Example: a 140 x 200 card gives xPos 28 and yPos -32.
 	/// </summary>
 	void UpdateFont() {
+		if (SingletonBehaviour<AssetsManager>.Instance.Assets == null) {
+			return;
+		}
 		rankLabel.font = SingletonBehaviour<AssetsManager>.Instance.GetFontAsset(SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardFont, 0);
 		rankLabel2.font = SingletonBehaviour<AssetsManager>.Instance.GetFontAsset(SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardFont, 0);
 
@@ -535,7 +538,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 					if (childCards[i].transform.parent != transform.parent) {
 						// A carried card's local position is its offset from the dragged card.
 						// Adding the base position keeps the stack's spacing under the new parent.
-						childCards[i].GetComponent<Card>().SnapToObject(transform.parent, childCards[i].transform.localPosition + theParent.InverseTransformPoint(oldPosition), 0.2f);
+						childCards[i].GetComponent<Card>().SnapToObject(transform.parent, childCards[i].transform.localPosition + transform.parent.InverseTransformPoint(oldPosition), 0.2f);
 					}
 					// Placing each carried card right after this card, in order, keeps the stack
 					// order.

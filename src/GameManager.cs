@@ -473,8 +473,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 		currentRound.OnStartRound ();
 
-		// A saved score overrides the starting score. After FinishRound the saved cards are null
-		// but the saved score stays.
+		// A saved score overrides the starting score. OnStartRound has just saved the round, so
+		// a new round keeps its own starting score.
 		if(savedGame != null)
 			GameRound.CurrentScore = savedGame.Score;
         isFirstSession = false;
@@ -579,8 +579,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		gameTime = 0.0f;
         didUseUndo = false;
         didUseHint = false;
-        // Set true here, before the next round has started.
-        isGameRunning = true;
+        // The clock stays stopped until the next round has started.
+        isGameRunning = false;
 		cardBlockingPanel.SetActive(false);
 		cardBlockingPanel.GetComponent<Canvas>().enabled = false;
 	}

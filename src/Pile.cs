@@ -222,7 +222,7 @@ public abstract class Pile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDr
     
     //Make sure no cards are covering the top card
     public void EnableTopCard(){
-        for (int i = 0; i < GetAllCards().Length; i++) {
+        for (int i = 0; i < GetCurrentNumberOfCards(); i++) {
             GetCardAtPosition (i).GetComponent<CanvasGroup>().blocksRaycasts = i == GetCurrentNumberOfCards () - 1 ? true : false;
         }
     }

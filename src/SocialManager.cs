@@ -34,6 +34,7 @@ public class SocialManager : MonoBehaviour
 		else if (instance != this)
 		{
 			Destroy(gameObject);    
+			return;
 		}
 		DontDestroyOnLoad(gameObject);
 

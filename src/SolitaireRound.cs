@@ -217,7 +217,8 @@ public class SolitaireRound : GameRound
             RecordStockMove(cards.Length);
         }
 
-        // Only the card at child index 0 takes input; all other drawn cards block no raycasts.
+        // Only the top card, first in GetAllCards, takes input; all other drawn cards block no
+        // raycasts.
         var drawnCards = currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetAllCards();
         
         if (drawnCards != null)

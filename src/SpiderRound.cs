@@ -37,6 +37,9 @@ public class SpiderRound: GameRound
     private IEnumerator HighlightCRRef;
     private IEnumerator DisableHighlightToCRRef;
     private IEnumerator DisableHighlightFromCRRef;
+    // The cards the last hint lit, so they are cleared even after a move has rebuilt the hint list.
+    private GameObject[] hintedFromCards;
+    private GameObject[] hintedToCard;
 
     protected override void OnEnable()
     {
@@ -459,15 +462,8 @@ public class SpiderRound: GameRound
             return;
         }
 
-        // Index of the previously shown hint, wrapping to the last entry, so its highlight can be
-        // cleared.
-        int moveIndex = currentHintIndex - 1;
-
-        if (moveIndex < 0)
-            moveIndex = validMoves.Count - 1;
-
         if (HighlightCRRef != null || DisableHighlightToCRRef != null || DisableHighlightFromCRRef != null)
-            StopHighlight(moveIndex);
+            StopHighlight();
 
         HighlightCRRef = HighlightCR(validMoves[currentHintIndex]);
         StartCoroutine(HighlightCRRef);
@@ -603,7 +599,7 @@ public class SpiderRound: GameRound
         currentHintIndex = 0;
     }
 
-    private void StopHighlight(int moveIndex)
+    private void StopHighlight()
     {
         if (HighlightCRRef != null)
             StopCoroutine(HighlightCRRef);
@@ -619,19 +615,13 @@ public class SpiderRound: GameRound
         DisableHighlightFromCRRef = null;
 
 
-        // The previous hint's highlights are cleared using its indexes, so the list must not have
-        // been rebuilt since it was shown.
-        GameObject[] fromCards = currentMap.GetPile(validMoves[moveIndex].from).GetTopCards(validMoves[moveIndex].amountToMove);
-        GameObject[] toCard = new GameObject[1];
+        // The previous hint's highlights are cleared on the cards it lit, wherever they are now.
+        GameObject[] fromCards = hintedFromCards;
+        GameObject[] toCard = hintedToCard;
 
-        // Stock hints point to endOfEnum, for which no pile is returned.
-        bool isStockMove = currentMap.GetPile(validMoves[moveIndex].to) == null;
-        bool destIsEmpty = !isStockMove && currentMap.GetPile(validMoves[moveIndex].to).GetTopCard() == null;
-
-        if (!isStockMove && !destIsEmpty)
-            toCard = currentMap.GetPile(validMoves[moveIndex].to).GetTopCards(1);
-        else if (destIsEmpty)
-            toCard[0] = currentMap.GetPile(validMoves[moveIndex].to).gameObject;
+        // A stock hint lights no destination; an empty tableau is lit on the pile itself.
+        bool isStockMove = toCard[0] == null;
+        bool destIsEmpty = !isStockMove && toCard[0].GetComponent<Pile>() != null;
 
         foreach (GameObject card in fromCards)
             card.GetComponent<Card>().SetHighlightActive(false, Color.white);
@@ -656,6 +646,8 @@ public class SpiderRound: GameRound
             toCard = currentMap.GetPile(move.to).GetTopCards(1);
         else if (destIsEmpty)
             toCard[0] = currentMap.GetPile(move.to).gameObject;
+        hintedFromCards = fromCards;
+        hintedToCard = toCard;
 
         // Highlights use the first moved card's colours at half alpha.
         Color hintSource = fromCards[0].GetComponent<Card>().hintSource;

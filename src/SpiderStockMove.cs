@@ -13,7 +13,7 @@ public class SpiderStockMove : GameMove
             card.GetComponent<CanvasGroup>().blocksRaycasts = false;
             map.MoveCardToPile(card.GetComponent<Card>(), new PileProperties(Card.PileType.stock, 0), 0.5f, iTween.EaseType.linear, true);
         }
-        // This cancels the one point that the deal took off the score.
+        // The deal took no point, but like every undo this one costs a point.
         GameRound.CurrentScore += -1;       
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using GooglePlayGames;
 using Play;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class SpiderTests
@@ -119,6 +120,18 @@ public class SpiderTests
         game.Do("drag t6 t5");
         Assert.Contains("hint: from t2 to t1\n", game.Do("press hint"));
         Assert.Contains("hint: from t3 to t6\n", game.Do("press hint"));
+        // Hint, its move made at once, hint again before the first fades: the first goes dark too.
+        game.Scene.Manager.HintButton();
+        Engine.RunFrame(0.5f);
+        Card eight = game.Cards("t2").Last();
+        var pointer = new PointerEventData { pointerDrag = eight.gameObject };
+        eight.OnBeginDrag(pointer);
+        game.Cards("t1").Last().GetComponentInChildren<CardDrop>().OnDrop(pointer);
+        eight.OnEndDrag(pointer);
+        game.Scene.Manager.HintButton();
+        game.Host.Settle();
+        Assert.Equal("9S 8S", game.Names("t1"));
+        Assert.DoesNotContain(All(game), c => c.hintOverlay.enabled);
     }
 
     [Theory]
