@@ -118,7 +118,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 		GameManager.OnCardSizeChange += ResizeCard;
 		GameManager.OnCardFontChange += UpdateCardGraphics;
 
-		ResizeCard(SingletonBehaviour<GameManager>.Instance.currentCardSize);
+		ResizeCard(GameManager.Instance.currentCardSize);
 		ResetCard();
 	}
 
@@ -160,14 +160,14 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	/// current style has no sprite.
 	/// </summary>
 	void UpdateCardGraphics() {
-		if (SingletonBehaviour<AssetsManager>.Instance.Assets == null) {
+		if (AssetsManager.Instance.Assets == null) {
 			return;
 		}
-		this.backImage.sprite = SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.CardBack, SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardBack, 0);
-		if (SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.CardBack, SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardBack, 1) != null) {
-			this.frontImage.sprite = SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.CardBack, SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardBack, 1);
+		this.backImage.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.CardBack, AssetsManager.Instance.Assets.CurrentCardBack, 0);
+		if (AssetsManager.Instance.GetTextureAsset(AssetType.CardBack, AssetsManager.Instance.Assets.CurrentCardBack, 1) != null) {
+			this.frontImage.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.CardBack, AssetsManager.Instance.Assets.CurrentCardBack, 1);
 		}
-		this.styleOverlay.sprite = SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.CardStyle, SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardStyle, 0);
+		this.styleOverlay.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.CardStyle, AssetsManager.Instance.Assets.CurrentCardStyle, 0);
 		this.styleOverlay.enabled = this.styleOverlay.sprite != null;
 
 		UpdateFont();
@@ -178,13 +178,13 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	/// Example: a 140 x 200 card gives xPos 28 and yPos -32.
 	/// </summary>
 	void UpdateFont() {
-		if (SingletonBehaviour<AssetsManager>.Instance.Assets == null) {
+		if (AssetsManager.Instance.Assets == null) {
 			return;
 		}
-		rankLabel.font = SingletonBehaviour<AssetsManager>.Instance.GetFontAsset(SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardFont, 0);
-		rankLabel2.font = SingletonBehaviour<AssetsManager>.Instance.GetFontAsset(SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardFont, 0);
+		rankLabel.font = AssetsManager.Instance.GetFontAsset(AssetsManager.Instance.Assets.CurrentCardFont, 0);
+		rankLabel2.font = AssetsManager.Instance.GetFontAsset(AssetsManager.Instance.Assets.CurrentCardFont, 0);
 
-		if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings != null)
+		if (SettingsManager.Instance.CurrentSettings != null)
 		{
 			rankLabel.rectTransform.sizeDelta = new Vector2(rectTransform.offsetMax.x - rectTransform.offsetMin.x, GetRankLabelSize());
 			rankLabel2.rectTransform.sizeDelta = new Vector2(rectTransform.offsetMax.x - rectTransform.offsetMin.x, GetRankLabelSize());
@@ -228,13 +228,13 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	/// </summary>
 	float GetRankLabelSize() {
 		var cardHeight = rectTransform.offsetMax.y - rectTransform.offsetMin.y;
-		float size = cardHeight * SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.FontSize;
+		float size = cardHeight * SettingsManager.Instance.CurrentSettings.FontSize;
 		return size;
 	}
 
 	float GetFontFactor() {
 		float fontFactor = 1;
-		if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings != null) {
+		if (SettingsManager.Instance.CurrentSettings != null) {
 			switch(rankLabel.font.name) {
 				case "Helvetica":
 					fontFactor = 1;
@@ -255,7 +255,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 
 	float GetFontSpacing() {
 		float fontSpacing = 0;
-		if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings != null) {
+		if (SettingsManager.Instance.CurrentSettings != null) {
 			switch(rankLabel.font.name) {
 				case "Helvetica":
 					fontSpacing = -20;
@@ -343,10 +343,10 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 
 		rankLabel2.enabled = rank == Rank.ten;
 
-		this.suitImage.sprite = SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.CardFrontPiece, GetAssetNameForRank(rank), (int)suit);
+		this.suitImage.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.CardFrontPiece, GetAssetNameForRank(rank), (int)suit);
 
 		UpdateCardGraphics();
-		ResizeCard(SingletonBehaviour<GameManager>.Instance.currentCardSize);
+		ResizeCard(GameManager.Instance.currentCardSize);
 	}
 
 	public void ToggleExtendedCollider(bool isActive) {
@@ -442,7 +442,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	}
 
 	public void OnTap() {
-		SingletonBehaviour<GameManager>.Instance.OnCardButtonPressed(this);
+		GameManager.Instance.OnCardButtonPressed(this);
 	}
 
 	#endregion
@@ -495,7 +495,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 			}
 
 			// Moving the card to the end of DraggedCardsRoot draws it above every pile.
-			GameManager.itemBeingDragged.transform.SetParent(SingletonBehaviour<GameManager>.Instance.DraggedCardsRoot.transform, true);
+			GameManager.itemBeingDragged.transform.SetParent(GameManager.Instance.DraggedCardsRoot.transform, true);
 			GameManager.itemBeingDragged.transform.SetAsLastSibling();
 		}
 
@@ -522,7 +522,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 
 		// If the card is still under its old parent or under DraggedCardsRoot, no drop took it, so
 		// it glides back over 0.2 s. If it is already tweening, it is left alone.
-		if (theParent == GameManager.itemBeingDragged.transform.parent || GameManager.itemBeingDragged.transform.parent == SingletonBehaviour<GameManager>.Instance.DraggedCardsRoot.transform) {
+		if (theParent == GameManager.itemBeingDragged.transform.parent || GameManager.itemBeingDragged.transform.parent == GameManager.Instance.DraggedCardsRoot.transform) {
 			if (GetComponent<iTween>() == null) {
 				SnapToObject(theParent, theParent.InverseTransformPoint(oldPosition), 0.2f);
 			}

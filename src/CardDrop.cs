@@ -25,7 +25,7 @@ public class CardDrop : MonoBehaviour, IDropHandler {
 		if (this.DropActive) {
 			if (GameManager.itemBeingDragged != null) {
 				if (!this.GetComponentInParent<Card>().pileType.Equals(GameManager.itemBeingDragged.GetComponent<Card>().pileType)) {
-					SingletonBehaviour<GameManager>.Instance.ProcessDrop(GameManager.itemBeingDragged.GetComponent<Card>(), this.GetComponentInParent<Card>());
+					GameManager.Instance.ProcessDrop(GameManager.itemBeingDragged.GetComponent<Card>(), this.GetComponentInParent<Card>());
 				}
 			}
 		}

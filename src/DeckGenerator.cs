@@ -34,7 +34,7 @@ public class DeckGenerator : MonoBehaviour {
 						card.suit = (Card.Suit)s;
 					}
 
-					card.suitImage.sprite = SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.CardFrontPiece, Card.GetAssetNameForRank(card.rank), (int)card.suit);
+					card.suitImage.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.CardFrontPiece, Card.GetAssetNameForRank(card.rank), (int)card.suit);
 					card.index = i;
 					card.pileType = new PileProperties(Card.PileType.stock, 0);
 					// Example: the queen of hearts is named "12Hearts".

@@ -12,7 +12,7 @@ public class DropPosition : MonoBehaviour, IDropHandler {
 		if (GetNumberOfChildCards(GameManager.itemBeingDragged) > 0) {
 			GameManager.itemBeingDragged.transform.SetParent(transform);
 			GameManager.itemBeingDragged.transform.localPosition = snapOffset;
-			SingletonBehaviour<GameManager>.Instance.OnCardButtonPressed(GameManager.itemBeingDragged.GetComponent<Card>());
+			GameManager.Instance.OnCardButtonPressed(GameManager.itemBeingDragged.GetComponent<Card>());
 		}
 	}
 

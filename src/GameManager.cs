@@ -77,7 +77,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 	/// </summary>
 	void Awake () {
 		//reset data on restart
-		if(SingletonBehaviour<GameManager>.Instance.ERASE_DATA_0N_START) {
+		if(GameManager.Instance.ERASE_DATA_0N_START) {
 			// This wipes every PlayerPrefs key, including saved settings and any saved game, not
 			// just statistics.
 			PlayerPrefs.DeleteAll ();
@@ -93,7 +93,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 	// Use this for initialization
 	void Start () {
 		GamesPlayedThisSession = 0;
-		SingletonBehaviour<SettingsManager>.Instance.InitSettings();
+		SettingsManager.Instance.InitSettings();
 		if(winPanel.GetComponent<Canvas>().enabled) {
 			winPanel.SetMenuActive(false);
 		}
@@ -108,7 +108,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 		// Compact map only in compact-landscape mode when not in portrait; the actual switch
 		// happens later in UpdateMap.
-		currentMapIndex = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact && Screen.orientation != ScreenOrientation.Portrait ? 1 : 0;
+		currentMapIndex = SettingsManager.Instance.CurrentSettings.LandscapeCompact && Screen.orientation != ScreenOrientation.Portrait ? 1 : 0;
 	}
 
 	/// <summary>
@@ -255,7 +255,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			winPanel.SetMenuActive(true);
 			cardBlockingPanel.SetActive(true);
 			cardBlockingPanel.GetComponent<Canvas>().enabled = true;
-			SingletonBehaviour<StateRecorder>.Instance.ClearHistory();
+			StateRecorder.Instance.ClearHistory();
 
 
 			
@@ -285,11 +285,11 @@ public class GameManager : SingletonBehaviour<GameManager> {
 				// Spider suit series: the streak grows only when wins go 1 suit, then 2, then 4.
 				// For example 1, 2, 4 gives 3; any other order resets it to 0.
 				if ((currentStatistics.RoundTypesWinInARow == 0  //play first with 1 suit --> statistics.RoundTypesWinInARow resets during runtime, no with ++
-					&& SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 1) 
+					&& SettingsManager.Instance.CurrentSettings.NumberOfSuits == 1) 
 					|| (currentStatistics.RoundTypesWinInARow == 1	//play second with 2 suits --> statistics.RoundTypesWinInARow resets during runtime, no with ++
-					&& SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 2)
+					&& SettingsManager.Instance.CurrentSettings.NumberOfSuits == 2)
 					|| (currentStatistics.RoundTypesWinInARow == 2	//play third with 4 suits --> statistics.RoundTypesWinInARow resets during runtime, no with ++
-					&& SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 4))
+					&& SettingsManager.Instance.CurrentSettings.NumberOfSuits == 4))
 					{
 						currentStatistics.RoundTypesWinInARow++;
 					}
@@ -299,16 +299,16 @@ public class GameManager : SingletonBehaviour<GameManager> {
 				}
 						
 				//submit achievements for each max class
-				 if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 1)
+				 if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 1)
 				{
 					SocialManager.instance.SubmitCompletedAchievement("SPIDER_1_SUIT_ACHIEVEMENT_ID");
 
-				} else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 2)
+				} else if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 2)
 				{
 					SocialManager.instance.SubmitCompletedAchievement("SPIDER_2_SUITS_ACHIEVEMENT_ID");
 
 				}
-				else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 4)
+				else if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 4)
 				{
 					SocialManager.instance.SubmitCompletedAchievement("SPIDER_4_SUITS_ACHIEVEMENT_ID");
 				}
@@ -318,11 +318,11 @@ public class GameManager : SingletonBehaviour<GameManager> {
             {
 
 				//reward a round of specific type for 1 & 3 suits
-				if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1)
+				if (SettingsManager.Instance.CurrentSettings.DrawNumber == 1)
 				{
 					SocialManager.instance.SubmitCompletedAchievement("SOLITAIRE_DRAW_1_ACHIEVEMENT_ID");
                 }
-				else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 3)
+				else if (SettingsManager.Instance.CurrentSettings.DrawNumber == 3)
 				{
 					SocialManager.instance.SubmitCompletedAchievement("SOLITAIRE_DRAW_3_ACHIEVEMENT_ID");
 				}
@@ -359,12 +359,12 @@ public class GameManager : SingletonBehaviour<GameManager> {
 	}
 
 	public bool OnTryShowInterstitials() {
-        print("Ads enabled: " + SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.AdsEnabled);
+        print("Ads enabled: " + SettingsManager.Instance.CurrentSettings.AdsEnabled);
         // An ad is shown only after the first round of this run, with ads turned on, and when no
         // saved game is being resumed. Otherwise the round starts straight away.
-        if(!isFirstSession && SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.AdsEnabled && (savedGame == null || savedGame.CardsInfo == null)) {
+        if(!isFirstSession && SettingsManager.Instance.CurrentSettings.AdsEnabled && (savedGame == null || savedGame.CardsInfo == null)) {
 			// The round starts only in the ad callback, whatever the ad status turns out to be.
-			SingletonBehaviour<AdManager>.Instance.LoadInterstitial(StartGameAfterAd);
+			AdManager.Instance.LoadInterstitial(StartGameAfterAd);
 			return true;
 		}
 		else StartGameAfterAd(AdManager.InterstitialStatus.Success);
@@ -536,7 +536,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		
 		currentRound.InitRoundWith(settings);
 		UpdateGameLayout(Screen.orientation);
-		currentRound.OnUpdateLayout(Screen.orientation,SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+		currentRound.OnUpdateLayout(Screen.orientation,SettingsManager.Instance.CurrentSettings.LandscapeCompact);
 	}
 
 	void SetupDeckForSeed(ref Deck deck, int seed) {
@@ -545,7 +545,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			// Spider deals 104 cards with the chosen suit count; Solitaire always deals 52 cards
 			// in 4 suits. The same seed always gives the same deal, which is what restart and
 			// resume rely on.
-			deck.FillDeck(deckGenerator, currentRound as SpiderRound != null ? SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits : 4, seed, currentRound as SpiderRound != null ? 104 : 52);
+			deck.FillDeck(deckGenerator, currentRound as SpiderRound != null ? SettingsManager.Instance.CurrentSettings.NumberOfSuits : 4, seed, currentRound as SpiderRound != null ? 104 : 52);
 		}
 		else {
 			deck.ShuffleWithSeed(seed);
@@ -596,7 +596,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 				shortCode != "scoring") {
 			UpdateGameLayout(Screen.orientation);
 			if(currentRound != null)
-				currentRound.OnUpdateLayout(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+				currentRound.OnUpdateLayout(SettingsManager.Instance.CurrentSettings.LandscapeCompact);
 		}
 
 		if(shortCode == "card_font" || shortCode == "font_size") {
@@ -610,7 +610,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			UpdateMap(Screen.orientation);
 
 			if (Screen.orientation != ScreenOrientation.Portrait && Screen.orientation != ScreenOrientation.PortraitUpsideDown)
-				Manager.Client.SendEventHit("Landscape" + (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact ? "Compact" : "Standard"), "no_action", string.Empty, -1, false); 
+				Manager.Client.SendEventHit("Landscape" + (SettingsManager.Instance.CurrentSettings.LandscapeCompact ? "Compact" : "Standard"), "no_action", string.Empty, -1, false); 
 		}	
 	}
 
@@ -618,7 +618,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		int oldMapIndex = currentMapIndex;
 		// Map 1 is used only for compact mode in true landscape left or right; every other
 		// orientation uses map 0.
-		currentMapIndex = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact && (orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight) ? 1 : 0;
+		currentMapIndex = SettingsManager.Instance.CurrentSettings.LandscapeCompact && (orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight) ? 1 : 0;
 		// The new map is turned on before the round moves over to it, and the old one is hidden
 		// only after, so cards always have an active parent.
 		maps[currentMapIndex].gameObject.SetActive(true);
@@ -639,7 +639,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		float cardWidth = 0.0f;
 		if(isLandscape)
 		{
-			if(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact) {
+			if(SettingsManager.Instance.CurrentSettings.LandscapeCompact) {
 				// Leaves 40px of margin. For example, width 1920 in compact mode gives
 				// (1920-40)/11 ≈ 170.9.
 				cardWidth = (Screen.width - 40) / 11.0f;
@@ -653,7 +653,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 		float cardHeight = cardWidth * 1.4f;
 
-		float multiplier = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.CardSize;
+		float multiplier = SettingsManager.Instance.CurrentSettings.CardSize;
 		// Width is cut to whole pixels before scaling. Height is then worked out from the scaled
 		// width, so the earlier height value is not used. For example, width 170.9 with multiplier
 		// 1.2 gives 204, and height is (int)(204*1.4) = 285.
@@ -671,7 +671,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		float cardWidth = 0.0f;
 		if (isLandscape)
 		{
-			if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact)
+			if (SettingsManager.Instance.CurrentSettings.LandscapeCompact)
 			{
 				cardWidth = (Screen.width - 40) / 11.0f;
 			}
@@ -687,7 +687,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 		float cardHeight = cardWidth * 1.4f;
 
-		float multiplier = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.CardSize;
+		float multiplier = SettingsManager.Instance.CurrentSettings.CardSize;
 		cardWidth = (int)cardWidth * multiplier;
 		cardHeight = (int)(cardWidth * 1.4f);
 
@@ -717,12 +717,12 @@ public class GameManager : SingletonBehaviour<GameManager> {
 
 			// Operator precedence makes portrait send just "Portrait"; landscape sends
 			// "LandscapeCompact" or "LandscapeStandard".
-			Manager.Client.SendEventHit(orientation == ScreenOrientation.Portrait || orientation == ScreenOrientation.PortraitUpsideDown ? "Portrait" : "Landscape" + (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact ? "Compact" : "Standard"), "no_action", string.Empty, -1, false); 
+			Manager.Client.SendEventHit(orientation == ScreenOrientation.Portrait || orientation == ScreenOrientation.PortraitUpsideDown ? "Portrait" : "Landscape" + (SettingsManager.Instance.CurrentSettings.LandscapeCompact ? "Compact" : "Standard"), "no_action", string.Empty, -1, false); 
 
 			
 			if(currentRound != null) {
 				UpdateMap(orientation);
-				currentRound.OnUpdateLayout(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+				currentRound.OnUpdateLayout(SettingsManager.Instance.CurrentSettings.LandscapeCompact);
 			}			
 			
 			// Menu bar shape: 11.6 in portrait and 19 in landscape.
@@ -784,11 +784,11 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		if (sceneName == "Solitaire")
 		{
 			//reward from submenu
-			if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1)
+			if (SettingsManager.Instance.CurrentSettings.DrawNumber == 1)
 			{
 				SocialManager.instance.SubmitCompletedAchievement("SOLITAIRE_DRAW_1_ACHIEVEMENT_ID");
 			}
-			else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 3)
+			else if (SettingsManager.Instance.CurrentSettings.DrawNumber == 3)
 			{
 				SocialManager.instance.SubmitCompletedAchievement("SOLITAIRE_DRAW_3_ACHIEVEMENT_ID");
 			}
@@ -852,17 +852,17 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		else if (sceneName == "Spider")
 		{ //Assumes a win is guaranteed
 			//submit achievements for each max class
-			if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 1)
+			if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 1)
 			{
 				SocialManager.instance.SubmitCompletedAchievement("SPIDER_1_SUIT_ACHIEVEMENT_ID");
 			}
 
-			else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 2)
+			else if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 2)
 			{
 				SocialManager.instance.SubmitCompletedAchievement("SPIDER_2_SUITS_ACHIEVEMENT_ID");
 			}
 
-			else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 4)
+			else if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 4)
 			{
 				SocialManager.instance.SubmitCompletedAchievement("SPIDER_4_SUITS_ACHIEVEMENT_ID");
 			}
@@ -919,32 +919,32 @@ public class GameManager : SingletonBehaviour<GameManager> {
     {
 		// Scores go to the leaderboard for the current suit count or draw number; any other value
 		// submits nothing.
-		if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.ScoringEnabled)
+		if (SettingsManager.Instance.CurrentSettings.ScoringEnabled)
 		{
 			string sceneName = SceneManager.GetActiveScene().name;
 			if (sceneName == "Spider")
 			{
-				if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 1)
+				if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 1)
 				{
 					SocialManager.instance.SubmitScore("SPIDER_1_SUIT_LEADERBOARD_ID", GameRound.CurrentScore);
 
 				}
-				else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 2)
+				else if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 2)
 				{
 					SocialManager.instance.SubmitScore("SPIDER_2_SUITS_LEADERBOARD_ID", GameRound.CurrentScore);
 				}
-				else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.NumberOfSuits == 4)
+				else if (SettingsManager.Instance.CurrentSettings.NumberOfSuits == 4)
 				{
 					SocialManager.instance.SubmitScore("SPIDER_4_SUITS_LEADERBOARD_ID", GameRound.CurrentScore);
 				}
 			}
 			else if (sceneName == "Solitaire")
 			{
-				if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1)
+				if (SettingsManager.Instance.CurrentSettings.DrawNumber == 1)
 				{
 					SocialManager.instance.SubmitScore("SOLITAIRE_DRAW_1_LEADERBOARD_ID", GameRound.CurrentScore);
 				}
-				else if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 3)
+				else if (SettingsManager.Instance.CurrentSettings.DrawNumber == 3)
 				{
 					SocialManager.instance.SubmitScore("SOLITAIRE_DRAW_3_LEADERBOARD_ID", GameRound.CurrentScore);
 				}

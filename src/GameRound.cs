@@ -56,7 +56,7 @@ public class GameRound : MonoBehaviour
         // IsHigher runs first, so the map is never asked to move a card that the rule rejects.
         if (receiving.IsHigher(dropped) && currentMap.MoveCardToPile(dropped, receiving.pileType))
         {
-            SingletonBehaviour<GameManager>.Instance.moves++;
+            GameManager.Instance.moves++;
         }
     }
 
@@ -70,7 +70,7 @@ public class GameRound : MonoBehaviour
     {
         if(currentMap.MoveCardToPile(dropped,receiving))
         {
-            SingletonBehaviour<GameManager>.Instance.moves++;
+            GameManager.Instance.moves++;
         }
     }
 
@@ -81,7 +81,7 @@ public class GameRound : MonoBehaviour
     public void Undo()
     {
         // Undo asks the recorder to restore its latest move onto the current map.
-        SingletonBehaviour<StateRecorder>.Instance.RestoreState(currentMap);
+        StateRecorder.Instance.RestoreState(currentMap);
     }
     /// <summary>
     /// Call to change the layout for the landscape mode
@@ -129,7 +129,7 @@ public class GameRound : MonoBehaviour
 		// longer part of its pile.
 		for (int i = 0; i < currentDeck.GetCurrentSize (); i++) 
 		{
-            currentDeck.GetCardForDeckIndex (i).transform.SetParent(SingletonBehaviour<GameManager>.Instance.DraggedCardsRoot.transform);
+            currentDeck.GetCardForDeckIndex (i).transform.SetParent(GameManager.Instance.DraggedCardsRoot.transform);
 			Destroy (currentDeck.GetCardForDeckIndex (i));
 		}
         // This destroys only this component, not its GameObject.
@@ -185,7 +185,7 @@ public class GameRound : MonoBehaviour
         }
         // The history is cleared after the board is formed, so the first undo cannot go back past
         // the restored state.
-        SingletonBehaviour<StateRecorder>.Instance.ClearHistory();
+        StateRecorder.Instance.ClearHistory();
         CurrentScore = settings.startingScore;
     }
 
@@ -247,7 +247,7 @@ public class GameRound : MonoBehaviour
             // The cards are placed at once, with no animation.
             currentMap.GetPile(pile.Key).SnapCardsInstant(cardObjectsForThisPile.ToArray(),false);
         }
-        currentMap.UpdateLayout(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+        currentMap.UpdateLayout(SettingsManager.Instance.CurrentSettings.LandscapeCompact);
         BoardIsReady = true;
     }
     /// <summary>
@@ -284,8 +284,8 @@ public class GameRound : MonoBehaviour
         move.toPile = toPile;
         move.amount = amount;
         move.scoreValue = scoreValue;
-        SingletonBehaviour<StateRecorder>.Instance.RecordState(move);
-        SingletonBehaviour<GameManager>.Instance.moves++;
+        StateRecorder.Instance.RecordState(move);
+        GameManager.Instance.moves++;
     }
     /// <summary>
     /// Records a move in the state recorder for possible undo
@@ -303,8 +303,8 @@ public class GameRound : MonoBehaviour
         move.cardWasFlipped = cardWasFlipped;
         move.scoreValue = scoreValue;
 
-        SingletonBehaviour<StateRecorder>.Instance.RecordState(move);
-        SingletonBehaviour<GameManager>.Instance.moves++;
+        StateRecorder.Instance.RecordState(move);
+        GameManager.Instance.moves++;
     }
 
     public virtual void ProcessCardAction(Card card)
@@ -340,7 +340,7 @@ public class GameRound : MonoBehaviour
 	/// </summary>
 	protected virtual void FinishGame(bool isVictory)
     {
-        SingletonBehaviour<GameManager>.Instance.OnRoundFinished(isVictory);
+        GameManager.Instance.OnRoundFinished(isVictory);
     }
     /// <summary>
     /// Called when one card object is moved from one pile to another

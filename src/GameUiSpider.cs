@@ -27,7 +27,7 @@ public class GameUISpider : AnimatedMenu
         SettingsManager.SettingWasChanged += SettingsManager_SettingWasChanged;
 
         //fit UI
-        Score.enabled = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.ScoringEnabled;
+        Score.enabled = SettingsManager.Instance.CurrentSettings.ScoringEnabled;
 
         // Applies the current card font right away, since no asset change may arrive after
         // enabling; the arguments are ignored by the handler.
@@ -76,7 +76,7 @@ public class GameUISpider : AnimatedMenu
     {
         // Only the "scoring" setting affects this overlay; other setting codes are ignored.
         if (shortCode == "scoring")
-            Score.enabled = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.ScoringEnabled;
+            Score.enabled = SettingsManager.Instance.CurrentSettings.ScoringEnabled;
     }
 
     private void AssetsManager_OnAssetChanged(AssetType type, string name)
@@ -85,7 +85,7 @@ public class GameUISpider : AnimatedMenu
         {
             // The font index is always 0 and the asset type and name arguments are not read, so
             // any asset change reapplies the current card font to every listed text.
-            t.font = SingletonBehaviour<AssetsManager>.Instance.GetFontAsset(SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentCardFont, 0);
+            t.font = AssetsManager.Instance.GetFontAsset(AssetsManager.Instance.Assets.CurrentCardFont, 0);
         }
     }
 }

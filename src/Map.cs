@@ -148,7 +148,7 @@ public class Map : MonoBehaviour
     {
         if("landscape_mode" == setting || "deck_location" == setting)
         {
-            UpdateLayout(Screen.orientation,SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+            UpdateLayout(Screen.orientation,SettingsManager.Instance.CurrentSettings.LandscapeCompact);
         }
     }
     /// <summary>

@@ -43,7 +43,7 @@ public class MapElement : MonoBehaviour
         GameManager.OnCardSizeChange += AdjustPositionToSize;
         // The current size is applied right away, because size changes may have fired while this
         // element was disabled.
-        AdjustPositionToSize(SingletonBehaviour<GameManager>.Instance.currentCardSize);
+        AdjustPositionToSize(GameManager.Instance.currentCardSize);
     }
     /// <summary>
     /// This function is called when the behaviour becomes disabled or inactive.

@@ -231,7 +231,7 @@ public abstract class Pile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDr
     public void OnDrop(PointerEventData eventData) {
 		if (GameManager.itemBeingDragged != null && GameManager.itemBeingDragged.GetComponent<Card> () != null && !Matches (GameManager.itemBeingDragged.GetComponent<Card> ().pileType)) {
             //Move card to pile
-            SingletonBehaviour<GameManager>.Instance.ProcessDrop(GameManager.itemBeingDragged.GetComponent<Card>(), properties);
+            GameManager.Instance.ProcessDrop(GameManager.itemBeingDragged.GetComponent<Card>(), properties);
         }
     }
 

@@ -30,7 +30,7 @@ public class PileCollider : MonoBehaviour, IDropHandler, IBeginDragHandler, IDra
 
     void UpdateCollider(Vector2 res){
         if (StretchVertically) {
-            RectTransform ThePlayingField = SingletonBehaviour<GameManager>.Instance.RootCanvas.GetComponentInChildren<GameViewScrolling>().GetComponent<ScrollRect>().content;
+            RectTransform ThePlayingField = GameManager.Instance.RootCanvas.GetComponentInChildren<GameViewScrolling>().GetComponent<ScrollRect>().content;
             rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, ThePlayingField.rect.height);
         }
     }

@@ -22,7 +22,7 @@ public class Purchaser : SingletonBehaviour<Purchaser>, IStoreListener {
 
 		ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
-        foreach (PurchasableItem item in SingletonBehaviour<PurchasesHandler>.Instance.GetAllItems()) {
+        foreach (PurchasableItem item in PurchasesHandler.Instance.GetAllItems()) {
 			IDs product = new IDs();
 			if (!string.IsNullOrEmpty (item.AppStoreID)) {
 				product.Add (item.AppStoreID, AppleAppStore.Name);
@@ -120,7 +120,7 @@ public class Purchaser : SingletonBehaviour<Purchaser>, IStoreListener {
         Product product = m_StoreController.products.WithID("remove_ads");
 
         if (product.hasReceipt) {
-            PurchasableItem theItem = SingletonBehaviour<PurchasesHandler>.Instance.GetItemByID("banner_remove");
+            PurchasableItem theItem = PurchasesHandler.Instance.GetItemByID("banner_remove");
 
             if (theItem != null) {
                 theItem.OnPurchased(true);
@@ -138,10 +138,10 @@ public class Purchaser : SingletonBehaviour<Purchaser>, IStoreListener {
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args){
 
-        PurchasableItem theItem = SingletonBehaviour<PurchasesHandler>.Instance.GetItemByID(args.purchasedProduct.definition.id);
+        PurchasableItem theItem = PurchasesHandler.Instance.GetItemByID(args.purchasedProduct.definition.id);
 
         if (theItem != null) {
-            if (!SingletonBehaviour<PurchasesHandler>.Instance.ItemIsPurchased(theItem)) {
+            if (!PurchasesHandler.Instance.ItemIsPurchased(theItem)) {
                 theItem.OnPurchased(false);
                 Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
 

@@ -45,11 +45,11 @@ public class PurchasesHandler : SingletonBehaviour<PurchasesHandler> {
 
                 //Turn off banners or item itself if it's a feature
                 if (id == "banner_remove"){
-                    SingletonBehaviour<SettingsManager>.Instance.OnRemoveBanners();
-                }else if (SingletonBehaviour<AssetsManager>.Instance.GetCardSetForShortCode(id) != null) {
-                    CardSetSettings TheCardSetBought = SingletonBehaviour<AssetsManager>.Instance.GetCardSetForShortCode(id);
-                    SingletonBehaviour<AssetsManager>.Instance.UnlockAsset(AssetType.Background, TheCardSetBought.Background);
-                    SingletonBehaviour<AssetsManager>.Instance.UnlockAsset(AssetType.CardBack, TheCardSetBought.TheCard.CardBack);
+                    SettingsManager.Instance.OnRemoveBanners();
+                }else if (AssetsManager.Instance.GetCardSetForShortCode(id) != null) {
+                    CardSetSettings TheCardSetBought = AssetsManager.Instance.GetCardSetForShortCode(id);
+                    AssetsManager.Instance.UnlockAsset(AssetType.Background, TheCardSetBought.Background);
+                    AssetsManager.Instance.UnlockAsset(AssetType.CardBack, TheCardSetBought.TheCard.CardBack);
                 }else {
                     print("Could not handle the purchase of an item with id " + id);
                 }

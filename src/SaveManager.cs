@@ -7,7 +7,7 @@ public class SaveManager : SingletonBehaviour<SaveManager> {
 
     public void RegisterObject(SaveableObject objectToManage) {
 
-        if (SingletonBehaviour<GameManager>.Instance.ERASE_DATA_0N_START) {
+        if (GameManager.Instance.ERASE_DATA_0N_START) {
             PlayerPrefs.DeleteAll();
         }
 

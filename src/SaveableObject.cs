@@ -6,6 +6,6 @@ public abstract class SaveableObject {
     public abstract void Load();
 
     public SaveableObject() {
-        SingletonBehaviour<SaveManager>.Instance.RegisterObject(this);
+        SaveManager.Instance.RegisterObject(this);
     }
 }

@@ -23,7 +23,7 @@ public class SettingUI : MonoBehaviour {
     }
 
     public void UpdateSetting(){
-        Setting correspondingSetting = SingletonBehaviour<SettingsManager>.Instance.GetSettingForShortCode(SettingName);
+        Setting correspondingSetting = SettingsManager.Instance.GetSettingForShortCode(SettingName);
 		if (correspondingSetting == null) {
 			return;
 		}

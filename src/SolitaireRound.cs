@@ -169,7 +169,7 @@ public class SolitaireRound : GameRound
                 var points = 0;
                 // Only draw-one play is penalised on a recycle. The score drops by 100, or to 0 if
                 // it is 100 or less; e.g. 60 becomes 0 with 60 recorded.
-                if (currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCard() != null && SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1)
+                if (currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCard() != null && SettingsManager.Instance.CurrentSettings.DrawNumber == 1)
                 {
                     if (GameRound.CurrentScore <= 100)
                     {
@@ -187,7 +187,7 @@ public class SolitaireRound : GameRound
                 var nextPile = new PileProperties(Card.PileType.stock, 0);
                 // The recorded penalty is minus the points actually taken: 100, or less when the score
                 // was clamped.
-                var scorePenalty = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1 ? -points : 0;
+                var scorePenalty = SettingsManager.Instance.CurrentSettings.DrawNumber == 1 ? -points : 0;
                 var previousCardVisible = currentMap.GetPile(previousPile).GetComponent<DrawPile>().numberOfCardsDrawn;
                 
                 RecordDrawPileMove(previousPile, nextPile, cards.Length, previousCardVisible, scorePenalty);
@@ -195,7 +195,7 @@ public class SolitaireRound : GameRound
         }
         else
         {
-            var cards = currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCards(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber);
+            var cards = currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCards(SettingsManager.Instance.CurrentSettings.DrawNumber);
             // Set before the moves so the draw pile fans only the cards from this deal; it can be
             // fewer than DrawNumber near the end of the stock.
             currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn = cards.Length;
@@ -391,7 +391,7 @@ public class SolitaireRound : GameRound
 
         currentMap = map;
         // The layout is refreshed only after currentMap points at the new map.
-        currentMap.UpdateLayout(Screen.orientation, SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+        currentMap.UpdateLayout(Screen.orientation, SettingsManager.Instance.CurrentSettings.LandscapeCompact);
     }
 
     public int SaveDrawNumber()
@@ -486,7 +486,7 @@ public class SolitaireRound : GameRound
         {
             DidWinRound = isVictory;
             print("Game over!");
-            SingletonBehaviour<GameManager>.Instance.OnRoundFinished(isVictory);
+            GameManager.Instance.OnRoundFinished(isVictory);
         }
     }
 
@@ -506,8 +506,8 @@ public class SolitaireRound : GameRound
             cardsVisibleBeforeMove = previousVisibleCards
         };
         
-        SingletonBehaviour<StateRecorder>.Instance.RecordState(move);
-        SingletonBehaviour<GameManager>.Instance.moves++;
+        StateRecorder.Instance.RecordState(move);
+        GameManager.Instance.moves++;
     }
 
     protected void RecordStockMove(int amount)
@@ -519,8 +519,8 @@ public class SolitaireRound : GameRound
             amount = amount,
         };
         
-        SingletonBehaviour<StateRecorder>.Instance.RecordState(stockMove);
-        SingletonBehaviour<GameManager>.Instance.moves++;
+        StateRecorder.Instance.RecordState(stockMove);
+        GameManager.Instance.moves++;
     }
 
     public override void Hint()
@@ -574,7 +574,7 @@ public class SolitaireRound : GameRound
     {
         if (destination.type == Card.PileType.foundation)
         {
-            if (origin.type != Card.PileType.foundation && !SingletonBehaviour<StateRecorder>.Instance.IsRestoring)
+            if (origin.type != Card.PileType.foundation && !StateRecorder.Instance.IsRestoring)
             {
                 tempScore = CurrentScore;
                 CurrentScore += 10;
@@ -612,9 +612,9 @@ public class SolitaireRound : GameRound
         if (card.pileType.type == Card.PileType.draw)
         {
             currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn++;
-            if (currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn < SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber)
+            if (currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn < SettingsManager.Instance.CurrentSettings.DrawNumber)
             {
-                currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn = SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber;
+                currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn = SettingsManager.Instance.CurrentSettings.DrawNumber;
             }
         }
     }
@@ -632,7 +632,7 @@ public class SolitaireRound : GameRound
         base.FormBoardFromSave(cards);
         // After loading a save, the layout and the draw pile's offsets must be rebuilt so the
         // piles match the restored cards.
-        OnUpdateLayout(Screen.orientation, SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+        OnUpdateLayout(Screen.orientation, SettingsManager.Instance.CurrentSettings.LandscapeCompact);
         currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().RecalculateOffsets();
     }
 }

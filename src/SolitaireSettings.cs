@@ -38,13 +38,13 @@ public class SolitaireSettings : AnimatedMenu
 
     protected override void OnAfterMenuEnabled()
     {
-        SingletonBehaviour<SettingsManager>.Instance.InitSettings();
+        SettingsManager.Instance.InitSettings();
 
-        if (SingletonBehaviour<SettingsManager>.Instance.GetSettingForShortCode("draw_style") != null)
+        if (SettingsManager.Instance.GetSettingForShortCode("draw_style") != null)
         {
             // Keeps the draw style that was set when the menu opened, so the Done button can tell
             // whether it changed.
-            currentDrawStyleIndex = SingletonBehaviour<SettingsManager>.Instance.GetSettingForShortCode("draw_style").CurrentValueIndex;   
+            currentDrawStyleIndex = SettingsManager.Instance.GetSettingForShortCode("draw_style").CurrentValueIndex;   
         }
         
         UpdateCards();
@@ -55,11 +55,11 @@ public class SolitaireSettings : AnimatedMenu
     {
         // we're editing the draw style for this game!
         // in order to avoid having to handle complex save file transference, just reset the game.
-        if (SingletonBehaviour<SettingsManager>.Instance.GetSettingForShortCode("draw_style") != null)
+        if (SettingsManager.Instance.GetSettingForShortCode("draw_style") != null)
         {
             // A changed draw style opens the prompt instead of closing the menu, since the game
             // resets rather than converting the save.
-            if (currentDrawStyleIndex != SingletonBehaviour<SettingsManager>.Instance.GetSettingForShortCode("draw_style").CurrentValueIndex)
+            if (currentDrawStyleIndex != SettingsManager.Instance.GetSettingForShortCode("draw_style").CurrentValueIndex)
             {
                 NumberOfSuitsChangedPrompt.SetMenuActive(true);
             }
@@ -79,15 +79,15 @@ public class SolitaireSettings : AnimatedMenu
     /// </summary>
     public void OnResetGameplaySettings()
     {
-        SingletonBehaviour<SettingsManager>.Instance.SetSettingIndex("draw_style", currentDrawStyleIndex);
+        SettingsManager.Instance.SetSettingIndex("draw_style", currentDrawStyleIndex);
     }
 
     private void UpdateCards()
     {
         faceDownCard.gameObject.SetActive(true);
         print(faceDownCard.GetComponent<RectTransform>());
-        draw3Card.gameObject.SetActive(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 3);
-        draw1Card.gameObject.SetActive(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DrawNumber == 1);
+        draw3Card.gameObject.SetActive(SettingsManager.Instance.CurrentSettings.DrawNumber == 3);
+        draw1Card.gameObject.SetActive(SettingsManager.Instance.CurrentSettings.DrawNumber == 1);
 
         if (draw3Card.gameObject.activeInHierarchy)
         {
@@ -99,7 +99,7 @@ public class SolitaireSettings : AnimatedMenu
 
         // The sibling order decides the left-to-right order in the HorizontalLayoutGroup. With the
         // deck on the right, the spacers come first and the face-down card comes last.
-        if (SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.DeckIsRight)
+        if (SettingsManager.Instance.CurrentSettings.DeckIsRight)
         {
             spacers[0].transform.SetSiblingIndex(0);
             spacers[1].transform.SetSiblingIndex(1);
@@ -131,8 +131,8 @@ public class SolitaireSettings : AnimatedMenu
 
     public void UpdateAssets(AssetType type, string name)
     {
-        background.sprite = SingletonBehaviour<AssetsManager>.Instance.GetTextureAsset(AssetType.Background,
-            SingletonBehaviour<AssetsManager>.Instance.Assets.CurrentBackground, 0);
+        background.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.Background,
+            AssetsManager.Instance.Assets.CurrentBackground, 0);
         
         draw1Card.GetComponent<Card>().ResetCard();
         draw3Card.GetComponent<Card>().ResetCard();

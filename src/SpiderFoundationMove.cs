@@ -37,10 +37,10 @@ public class SpiderFoundationMove : TableauMove
         // This points the drop before it at the foundation, where the cards it dropped are still
         // left, and then that move is undone too, so one undo reverses both moves together. A
         // foundation move before it (a deal that finished two runs) keeps its own foundation.
-        if(SingletonBehaviour<StateRecorder>.Instance.GetLatestMove().GetType() == typeof(TableauMove))
+        if(StateRecorder.Instance.GetLatestMove().GetType() == typeof(TableauMove))
         {
-            SingletonBehaviour<StateRecorder>.Instance.GetLatestMove().toPile = toPile;
+            StateRecorder.Instance.GetLatestMove().toPile = toPile;
         }
-        SingletonBehaviour<StateRecorder>.Instance.RestoreState(map);
+        StateRecorder.Instance.RestoreState(map);
     }
 }

@@ -48,7 +48,7 @@ public class SpiderRound: GameRound
         SpiderTableau.MoveSetToFoundation += SpiderTableau_MoveSetToFoundation;
         Map.OnCardMovedToPile += Map_OnCardMovedToPile;
 
-        UpdateFoundationOffsets(SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact);
+        UpdateFoundationOffsets(SettingsManager.Instance.CurrentSettings.LandscapeCompact);
     }
 
     protected override void OnDisable()
@@ -210,7 +210,7 @@ public class SpiderRound: GameRound
         if (!isCompact || ori == ScreenOrientation.Portrait || ori == ScreenOrientation.PortraitUpsideDown)
             return;
 
-        if (!SingletonBehaviour<SettingsManager>.Instance.CurrentSettings.LandscapeCompact || currentMap == null)
+        if (!SettingsManager.Instance.CurrentSettings.LandscapeCompact || currentMap == null)
             return;
 
         for (int i = 0; i < 8; ++i)
@@ -246,8 +246,8 @@ public class SpiderRound: GameRound
         tableauMove.cardWasFlipped = cardWasFlipped;
         tableauMove.scoreValue = scoreValue;
 
-        SingletonBehaviour<StateRecorder>.Instance.RecordState(tableauMove);
-        SingletonBehaviour<GameManager>.Instance.moves++;
+        StateRecorder.Instance.RecordState(tableauMove);
+        GameManager.Instance.moves++;
     }
 
     private void ProcessDrop(Card dropped, PileProperties receivingPile, float tweenTime)
@@ -428,7 +428,7 @@ public class SpiderRound: GameRound
             StockCardsAmountChanged(currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetCurrentNumberOfCards());
 
         // The stock deal is one undo step; any runs completed by it are recorded after it.
-        SingletonBehaviour<StateRecorder>.Instance.RecordState(new SpiderStockMove());
+        StateRecorder.Instance.RecordState(new SpiderStockMove());
 
         for (int i = 0; i < movedCards.Length; ++i)
         {

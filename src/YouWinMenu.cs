@@ -38,7 +38,7 @@ public class YouWinMenu : MonoBehaviour {
 
     public void ShareOnFacebook()
     {
-        SingletonBehaviour<FacebookManager>.Instance.Share();
+        FacebookManager.Instance.Share();
     }
 
     public void ViewLeaderBoard()
