@@ -228,8 +228,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	/// </summary>
 	float GetRankLabelSize() {
 		var cardHeight = rectTransform.offsetMax.y - rectTransform.offsetMin.y;
-		float size = cardHeight * SettingsManager.Instance.CurrentSettings.FontSize;
-		return size;
+		return cardHeight * SettingsManager.Instance.CurrentSettings.FontSize;
 	}
 
 	float GetFontFactor() {
@@ -430,7 +429,7 @@ public class Card : MonoBehaviour, IEndDragHandler, IBeginDragHandler, IDragHand
 	/// Uses enum order, so ace is lowest and king highest.
 	/// </summary>
 	public bool IsHigher(Card anotherCard) {
-		return (int)rank > (int)anotherCard.rank;
+		return rank > anotherCard.rank;
 	}
 
 	public bool HasSameRank(Card anotherCard) {

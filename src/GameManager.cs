@@ -391,12 +391,12 @@ public class GameManager : SingletonBehaviour<GameManager> {
 		FinishRound ();
 	}
 
-	public void ProcessDrop(Card dropped, Card receving) {
-		currentRound.CardDrop (dropped, receving);
+	public void ProcessDrop(Card dropped, Card receiving) {
+		currentRound.CardDrop (dropped, receiving);
 	}
 
-	public void ProcessDrop(Card dropped, PileProperties receving) {
-		currentRound.CardDrop (dropped, receving);
+	public void ProcessDrop(Card dropped, PileProperties receiving) {
+		currentRound.CardDrop (dropped, receiving);
 	}
 
 	public void DrawCards() {
@@ -545,7 +545,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			// Spider deals 104 cards with the chosen suit count; Solitaire always deals 52 cards
 			// in 4 suits. The same seed always gives the same deal, which is what restart and
 			// resume rely on.
-			deck.FillDeck(deckGenerator, currentRound as SpiderRound != null ? SettingsManager.Instance.CurrentSettings.NumberOfSuits : 4, seed, currentRound as SpiderRound != null ? 104 : 52);
+			deck.FillDeck(deckGenerator, currentRound is SpiderRound ? SettingsManager.Instance.CurrentSettings.NumberOfSuits : 4, seed, currentRound is SpiderRound ? CONSTANTS.SPIDER_DECK_SIZE : CONSTANTS.SOLITAIRE_DECK_SIZE);
 		}
 		else {
 			deck.ShuffleWithSeed(seed);

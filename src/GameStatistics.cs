@@ -24,7 +24,7 @@ public class GameStatistics : SaveableObject
         PlayerPrefs.SetInt("RoundsWonWithoutUndo", RoundsWonWithoutUndo);
         PlayerPrefs.SetInt("RoundsWonWithoutHint", RoundsWonWithoutHint);
         // The bool is saved as 1 or 0, because PlayerPrefs can only store ints.
-        PlayerPrefs.SetInt("DidWinLastRound", DidWinLastRound == true ? 1 : 0);
+        PlayerPrefs.SetInt("DidWinLastRound", DidWinLastRound ? 1 : 0);
         PlayerPrefs.Save();
         
     }
@@ -41,6 +41,6 @@ public class GameStatistics : SaveableObject
         RoundsWonWithoutUndo = PlayerPrefs.GetInt("RoundsWonWithoutUndo", 0);
         RoundsWonWithoutHint = PlayerPrefs.GetInt("RoundsWonWithoutHint", 0);
         // Only a stored value of 1 counts as true.
-        DidWinLastRound = PlayerPrefs.GetInt("DidWinLastRound", 0) == 1 ? true : false;
+        DidWinLastRound = PlayerPrefs.GetInt("DidWinLastRound", 0) == 1;
     }
 }

@@ -223,7 +223,7 @@ public abstract class Pile : MonoBehaviour, IDropHandler, IBeginDragHandler, IDr
     //Make sure no cards are covering the top card
     public void EnableTopCard(){
         for (int i = 0; i < GetCurrentNumberOfCards(); i++) {
-            GetCardAtPosition (i).GetComponent<CanvasGroup>().blocksRaycasts = i == GetCurrentNumberOfCards () - 1 ? true : false;
+            GetCardAtPosition (i).GetComponent<CanvasGroup>().blocksRaycasts = i == GetCurrentNumberOfCards () - 1;
         }
     }
     

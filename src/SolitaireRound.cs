@@ -21,9 +21,9 @@ public class SolitaireRound : GameRound
         var origin = card.pileType;
         // Reads the card second from the top of the card's own pile before the move, so the
         // scoring knows whether the card being uncovered is still face down.
-        var secondCardInDraw = currentMap.GetPile(card.pileType)
+        var cardUnderneath = currentMap.GetPile(card.pileType)
             .GetCardAtPosition(currentMap.GetPile(card.pileType).GetCurrentNumberOfCards() - 2);
-        var cardUnderneathIsFlipped = secondCardInDraw != null && !secondCardInDraw.isFaceUp;
+        var cardUnderneathIsFlipped = cardUnderneath != null && !cardUnderneath.isFaceUp;
         
         for (int i = 0; i < currentMap.Piles.Length; i++)
         {
@@ -32,11 +32,11 @@ public class SolitaireRound : GameRound
                 if (currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard()
                     && currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>())
                 {
-                    if (currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().HasSameSuit(card.GetComponent<Card>()) && card.rank == currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().rank + 1)
+                    if (currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().HasSameSuit(card) && card.rank == currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().rank + 1)
                     {
                         var success =
                             currentMap.MoveCardToPile(card,
-                                new PileProperties(Card.PileType.foundation, currentMap.Piles[i].GetComponent<SolitaireFoundation>().index), 0.2f);
+                                new PileProperties(Card.PileType.foundation, currentMap.Piles[i].GetComponent<SolitaireFoundation>().index), CONSTANTS.SOLITAIRE_SNAP_TIME);
                         if (success)
                         {
                             AssignCards(card, origin, new PileProperties(Card.PileType.foundation, currentMap.Piles[i].GetComponent<SolitaireFoundation>().index), i, cardUnderneathIsFlipped);   
@@ -52,7 +52,7 @@ public class SolitaireRound : GameRound
                     if (card.rank == 0)
                     {
                         var success = currentMap.MoveCardToPile(card,
-                            new PileProperties(Card.PileType.foundation, currentMap.Piles[i].GetComponent<SolitaireFoundation>().index), 0.2f);
+                            new PileProperties(Card.PileType.foundation, currentMap.Piles[i].GetComponent<SolitaireFoundation>().index), CONSTANTS.SOLITAIRE_SNAP_TIME);
                         
                         if (success)
                         {
@@ -77,21 +77,21 @@ public class SolitaireRound : GameRound
         {
             // Tableau to foundation is worth 10, plus 5 when the move uncovers a face-down card,
             // e.g. 15.
-            var tableauPenalty = (toPile.type == Card.PileType.foundation ? 10 + (isCardFlipped ? 5 : 0) : 0);
+            var tableauScore = (toPile.type == Card.PileType.foundation ? CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE + (isCardFlipped ? CONSTANTS.SOLITAIRE_REVEAL_SCORE : 0) : 0);
             if (toPile.type == Card.PileType.foundation)
             {
-                RecordTableauMove(fromPile, new PileProperties(Card.PileType.foundation, currentMap.Piles[index].GetComponent<SolitaireFoundation>().index), 1, isCardFlipped, tableauPenalty);
+                RecordTableauMove(fromPile, new PileProperties(Card.PileType.foundation, currentMap.Piles[index].GetComponent<SolitaireFoundation>().index), 1, isCardFlipped, tableauScore);
             }
         }
         else if (fromPile.type == Card.PileType.draw)
         {
-            var drawPenalty = 0;
+            var drawScore = 0;
             if (toPile.type == Card.PileType.foundation)
             {
-                drawPenalty = 10;
+                drawScore = CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE;
             } else if (toPile.type == Card.PileType.tableau)
             {
-                drawPenalty = 5;
+                drawScore = CONSTANTS.SOLITAIRE_TO_TABLEAU_SCORE;
             }
             
             // Reads the visible draw count before decrementing it, so undo can restore the fan as
@@ -102,7 +102,7 @@ public class SolitaireRound : GameRound
                 currentMap.GetPile(fromPile).GetComponent<DrawPile>().numberOfCardsDrawn--;
             }
             
-            RecordDrawPileMove(fromPile, toPile, 1, visibleCards, drawPenalty);
+            RecordDrawPileMove(fromPile, toPile, 1, visibleCards, drawScore);
         } else if (fromPile.type == Card.PileType.foundation)
         {
             // A card moved from one foundation to another scores nothing.
@@ -121,7 +121,7 @@ public class SolitaireRound : GameRound
                 if (currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard()
                     && currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>())
                 {
-                    if (currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().HasSameSuit(card.GetComponent<Card>()) && card.rank == currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().rank + 1)
+                    if (currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().HasSameSuit(card) && card.rank == currentMap.Piles[i].GetComponent<SolitaireFoundation>().GetTopCard().GetComponent<Card>().rank + 1)
                     {
                         return true;
                     }
@@ -160,7 +160,7 @@ public class SolitaireRound : GameRound
                     cards[i].GetComponent<Card>().isFaceUp = false;
                     
                     if (currentMap.MoveCardToPile(cards[i].GetComponent<Card>(),
-                            new PileProperties(Card.PileType.stock, 0), 0.1f))
+                            new PileProperties(Card.PileType.stock, 0), CONSTANTS.SOLITAIRE_TO_STOCK_TIME))
                     {
                         cards[i].GetComponent<CanvasGroup>().blocksRaycasts = false;   
                     }
@@ -171,15 +171,15 @@ public class SolitaireRound : GameRound
                 // it is 100 or less; e.g. 60 becomes 0 with 60 recorded.
                 if (currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCard() != null && SettingsManager.Instance.CurrentSettings.DrawNumber == 1)
                 {
-                    if (GameRound.CurrentScore <= 100)
+                    if (CurrentScore <= 100)
                     {
-                        points = GameRound.CurrentScore;
-                        GameRound.CurrentScore = 0;
+                        points = CurrentScore;
+                        CurrentScore = 0;
                     }
                     else
                     {
                         points = 100;
-                        GameRound.CurrentScore += -100;
+                        CurrentScore += CONSTANTS.SOLITAIRE_RECYCLE_DECK_SCORE;
                     }
                 }
 
@@ -259,18 +259,18 @@ public class SolitaireRound : GameRound
                 
                 if (success)
                 {
-                    RecordTableauMove(fromPile, toPile, cardCount, cardIsBeingFlipped, cardIsBeingFlipped ? 5 : 0);
+                    RecordTableauMove(fromPile, toPile, cardCount, cardIsBeingFlipped, cardIsBeingFlipped ? CONSTANTS.SOLITAIRE_REVEAL_SCORE : 0);
                 }
             } else if (dropped.pileType.type == Card.PileType.draw)
             {
-                var scoreAccumulated = 5;
+                var scoreAccumulated = CONSTANTS.SOLITAIRE_TO_TABLEAU_SCORE;
 
                 var success = currentMap.MoveCardToPile(dropped, toPile, 0f);
                 
                 if (success)
                 {
                     // Score is added only when the move succeeds.
-                    CurrentScore += 5;
+                    CurrentScore += CONSTANTS.SOLITAIRE_TO_TABLEAU_SCORE;
                     var visibleCards = currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetComponent<DrawPile>().numberOfCardsDrawn;
                     RecordDrawPileMove(fromPile, toPile, 1, visibleCards, scoreAccumulated);
                 }
@@ -286,7 +286,7 @@ public class SolitaireRound : GameRound
                     
                     if (toPile.type == Card.PileType.tableau && fromPile.type == Card.PileType.foundation)
                     {
-                        CurrentScore += -15;
+                        CurrentScore += CONSTANTS.SOLITAIRE_FROM_FOUNDATION_SCORE;
 
                         if (CurrentScore < 0)
                         {
@@ -325,14 +325,14 @@ public class SolitaireRound : GameRound
                     {
                         if (fromPile.type == Card.PileType.tableau)
                         {
-                            var penalty = 10 + (cardUnderneathIsFlipped ? 5 : 0);
-                            RecordTableauMove(fromPile, toPile, 1, cardUnderneathIsFlipped, penalty);
+                            var scoreValue = CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE + (cardUnderneathIsFlipped ? CONSTANTS.SOLITAIRE_REVEAL_SCORE : 0);
+                            RecordTableauMove(fromPile, toPile, 1, cardUnderneathIsFlipped, scoreValue);
                         }
                         else
                         {
                             // A move from the draw pile is recorded at the 10 it scores, with no
                             // reveal bonus; one from another foundation scores nothing.
-                            RecordMove(fromPile, toPile, 1, fromPile.type == Card.PileType.draw ? 10 : 0);
+                            RecordMove(fromPile, toPile, 1, fromPile.type == Card.PileType.draw ? CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE : 0);
                         }
                     }
                 }
@@ -347,12 +347,12 @@ public class SolitaireRound : GameRound
                     {
                         if (fromPile.type == Card.PileType.tableau)
                         {
-                            var penalty = 10 + (cardUnderneathIsFlipped ? 5 : 0);
-                            RecordTableauMove(fromPile, toPile, 1, cardUnderneathIsFlipped, penalty);
+                            var scoreValue = CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE + (cardUnderneathIsFlipped ? CONSTANTS.SOLITAIRE_REVEAL_SCORE : 0);
+                            RecordTableauMove(fromPile, toPile, 1, cardUnderneathIsFlipped, scoreValue);
                         }
                         else
                         {
-                            RecordMove(fromPile, toPile, 1, fromPile.type == Card.PileType.draw ? 10 : 0);
+                            RecordMove(fromPile, toPile, 1, fromPile.type == Card.PileType.draw ? CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE : 0);
                         }
                     }
                 }
@@ -377,13 +377,13 @@ public class SolitaireRound : GameRound
         map.GetPile(new PileProperties(Card.PileType.draw, 0))
             .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.draw, 0)).GetAllCards(), true);
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < CONSTANTS.SOLITAIRE_TABLEAU_PILES_AMOUNT; i++)
         {
             map.GetPile(new PileProperties(Card.PileType.tableau, i))
                 .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetAllCards(), true);
         }
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < CONSTANTS.SOLITAIRE_FOUNDATION_PILES_AMOUNT; i++)
         {
             map.GetPile(new PileProperties(Card.PileType.foundation, i))
                 .SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.foundation, i)).GetAllCards(), true);
@@ -427,7 +427,7 @@ public class SolitaireRound : GameRound
     {
         // Deck indices 0–23 go to the stock. The tableaus take 1 to 7 cards in turn, 28 in total,
         // using indices 24–51.
-        var stockGroup = new GameObject[24];
+        var stockGroup = new GameObject[CONSTANTS.SOLITAIRE_STOCK_PILE_SIZE];
         var index = 0;
         
         for (int i = 0; i < stockGroup.Length; i++)
@@ -441,7 +441,7 @@ public class SolitaireRound : GameRound
         currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).SnapCardsAnimated(stockGroup);
 
         var numberOfCardsInTableau = 1;
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < CONSTANTS.SOLITAIRE_TABLEAU_PILES_AMOUNT; i++)
         {
             var tableauGroup = new GameObject[numberOfCardsInTableau];
             for (int j = 0; j < numberOfCardsInTableau; j++)
@@ -476,7 +476,7 @@ public class SolitaireRound : GameRound
             }
         }
 
-        return numberOfFullPiles == 4;
+        return numberOfFullPiles == CONSTANTS.SOLITAIRE_FOUNDATION_PILES_AMOUNT;
     }
 
     protected override void FinishGame(bool isVictory)
@@ -558,7 +558,7 @@ public class SolitaireRound : GameRound
 
     private IEnumerator HintAfterDelay()
     {
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(CONSTANTS.SOLITAIRE_HINT_INTERVAL);
         Hint();
     }
 
@@ -577,7 +577,7 @@ public class SolitaireRound : GameRound
             if (origin.type != Card.PileType.foundation && !StateRecorder.Instance.IsRestoring)
             {
                 tempScore = CurrentScore;
-                CurrentScore += 10;
+                CurrentScore += CONSTANTS.SOLITAIRE_TO_FOUNDATION_SCORE;
             }
         }
     }
@@ -624,7 +624,7 @@ public class SolitaireRound : GameRound
     /// </summary>
     private void OnFlippedCard(Card card)
     {
-        CurrentScore += 5;
+        CurrentScore += CONSTANTS.SOLITAIRE_REVEAL_SCORE;
     }
 
     protected override void FormBoardFromSave(List<SavedCard> cards)

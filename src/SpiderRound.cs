@@ -28,7 +28,7 @@ public class SpiderRound: GameRound
     {
         get
         {
-            return 500;
+            return CONSTANTS.SPIDER_START_SCORE;
         }
     }
 
@@ -72,12 +72,12 @@ public class SpiderRound: GameRound
         {
             // Delays fall from 0.62 s for the first card to 0.5 s for the last (0.5 + (13 - j - 1)
             // * 0.01), so the lower cards of the run arrive earlier and the stack lands in order.
-            currentMap.MoveCardToPile(cardsToMove[j].GetComponent<Card>(), destination, 0.5f + ((cardsToMove.Length - j - 1) * 0.01f), iTween.EaseType.easeOutCubic, false);
+            currentMap.MoveCardToPile(cardsToMove[j].GetComponent<Card>(), destination, CONSTANTS.SPIDER_FOUNDATION_SNAP_TIME + ((cardsToMove.Length - j - 1) * 0.01f), iTween.EaseType.easeOutCubic, false);
             // Cards on a foundation can no longer be dropped onto.
             cardsToMove[j].GetComponentInChildren<CardDrop>().DropActive = false;
         }
 
-        CurrentScore += 100;
+        CurrentScore += CONSTANTS.SPIDER_CLEAR_SCORE;
     }
 
     private void Map_OnCardMovedToPile(PileProperties origin, PileProperties destination)
@@ -85,7 +85,7 @@ public class SpiderRound: GameRound
         // Deals from stock land on tableaus too, so they are excluded here to avoid costing a
         // point per dealt card.
         if (destination.type == Card.PileType.tableau && origin.type != Card.PileType.stock)
-            CurrentScore += -1;
+            CurrentScore += CONSTANTS.SPIDER_MOVE_SCORE;
         else
             if (destination.type == Card.PileType.stock)
                 if (StockCardsAmountChanged != null)
@@ -117,7 +117,7 @@ public class SpiderRound: GameRound
     {
         // The first fifty deck cards go to the stock; tableaus take the following cards in deck
         // order.
-        int initialDeckSize = 50;
+        int initialDeckSize = CONSTANTS.SPIDER_STOCK_PILE_SIZE;
         GameObject[] stock = new GameObject[initialDeckSize];
 
         //place the first cards of the deck into the stock, face down
@@ -137,7 +137,7 @@ public class SpiderRound: GameRound
         currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).SnapCardsAnimated(stock, false);
 
         //set up the initial position of each tableau
-        for (int i = 0; i < 10; ++i)
+        for (int i = 0; i < CONSTANTS.SPIDER_TABLEAU_PILES_AMOUNT; ++i)
         {
             // Each tableau reports its own card count, so the total dealt to tableaus depends on
             // pile setup.
@@ -175,12 +175,12 @@ public class SpiderRound: GameRound
         // tableaus and eight foundations, before currentMap is switched.
         map.GetPile(new PileProperties(Card.PileType.stock, 0)).SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetAllCards(), true);
 
-        for (int i = 0; i < 10; ++i)
+        for (int i = 0; i < CONSTANTS.SPIDER_TABLEAU_PILES_AMOUNT; ++i)
         {
             map.GetPile(new PileProperties(Card.PileType.tableau, i)).SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetAllCards(), true);
         }
 
-        for (int i = 0; i < 8; ++i)
+        for (int i = 0; i < CONSTANTS.SPIDER_FOUNDATION_PILES_AMOUNT; ++i)
         {
             map.GetPile(new PileProperties(Card.PileType.foundation, i)).SnapCardsInstant(currentMap.GetPile(new PileProperties(Card.PileType.foundation, i)).GetAllCards(), true);
         }
@@ -213,7 +213,7 @@ public class SpiderRound: GameRound
         if (!SettingsManager.Instance.CurrentSettings.LandscapeCompact || currentMap == null)
             return;
 
-        for (int i = 0; i < 8; ++i)
+        for (int i = 0; i < CONSTANTS.SPIDER_FOUNDATION_PILES_AMOUNT; ++i)
         {
             Pile pile = currentMap.GetPile(new PileProperties(Card.PileType.foundation, i));
             // Foundations fan vertically by 0.16 card heights each and step toward the camera in
@@ -239,14 +239,14 @@ public class SpiderRound: GameRound
     /// </summary>
     protected void RecordFoundationMove(PileProperties fromPile, PileProperties toPile, int amount, bool cardWasFlipped, int scoreValue)
     {
-        SpiderFoundationMove tableauMove = new SpiderFoundationMove();
-        tableauMove.fromPile = fromPile;
-        tableauMove.toPile = toPile;
-        tableauMove.amount = amount;
-        tableauMove.cardWasFlipped = cardWasFlipped;
-        tableauMove.scoreValue = scoreValue;
+        SpiderFoundationMove move = new SpiderFoundationMove();
+        move.fromPile = fromPile;
+        move.toPile = toPile;
+        move.amount = amount;
+        move.cardWasFlipped = cardWasFlipped;
+        move.scoreValue = scoreValue;
 
-        StateRecorder.Instance.RecordState(tableauMove);
+        StateRecorder.Instance.RecordState(move);
         GameManager.Instance.moves++;
     }
 
@@ -283,8 +283,8 @@ public class SpiderRound: GameRound
         // Position in the destination where a completed thirteen-card run would begin; with 5
         // cards there and 9 dropped, index 0, the card just below the run; a face-down card there
         // would be flipped once the run goes to a foundation.
-        int styleMoveIndex = currentMap.GetPile(newPileType).GetCurrentNumberOfCards() + (cardCountMoving-amountOfCardsMoved) - 1 - 13;
-        cardWasFlippedAtFoundation = currentMap.GetPile(newPileType).GetCardAtPosition(styleMoveIndex) != null && !currentMap.GetPile(newPileType).GetCardAtPosition(styleMoveIndex).isFaceUp;
+        int indexBelowRun = currentMap.GetPile(newPileType).GetCurrentNumberOfCards() + (cardCountMoving-amountOfCardsMoved) - 1 - 13;
+        cardWasFlippedAtFoundation = currentMap.GetPile(newPileType).GetCardAtPosition(indexBelowRun) != null && !currentMap.GetPile(newPileType).GetCardAtPosition(indexBelowRun).isFaceUp;
 
         Card[] movedCards = dropped.transform.GetComponentsInChildren<Card>();
         bool wasMoved = currentMap.MoveCardToPile(dropped, receivingPile, tweenTime, iTween.EaseType.easeOutCubic, false);
@@ -307,7 +307,7 @@ public class SpiderRound: GameRound
         RecordTableauMove(oldPileType, newPileType, cardCountMoving, cardWasFlipped, 0);
 
         if (dropped.pileType.type == Card.PileType.foundation)
-            RecordFoundationMove(newPileType, dropped.pileType, (13 - cardCountMoving), cardWasFlippedAtFoundation, 100);
+            RecordFoundationMove(newPileType, dropped.pileType, (13 - cardCountMoving), cardWasFlippedAtFoundation, CONSTANTS.SPIDER_CLEAR_SCORE);
 
         // Filling the last free foundation makes GetAvailableFoundationIndex return -1, which is
         // the victory test. Checked once the move has taken its point, so a win reports the
@@ -386,7 +386,7 @@ public class SpiderRound: GameRound
             // The index stays fixed because each move removes the card at that position from the
             // origin.
             currentMap.MoveCardToPile(origin.GetCardAtPosition(indexMove), toPile, 0.25f, iTween.EaseType.easeOutCubic, false);
-            CurrentScore -= -1;
+            CurrentScore -= CONSTANTS.SPIDER_MOVE_SCORE;
         }
 
         return indexToMove;
@@ -394,16 +394,14 @@ public class SpiderRound: GameRound
 
     private int GetAvailableFoundationIndex()
     {
-        // -1 means all eight foundations are filled.
-        int result = -1;
-        
-        for (int i = 0; i < 8; ++i)
+        for (int i = 0; i < CONSTANTS.SPIDER_FOUNDATION_PILES_AMOUNT; ++i)
         {
             if (currentMap.GetPile(new PileProperties(Card.PileType.foundation, i)).GetTopCard() == null)
                 return i;
         }
 
-        return result;
+        // -1 means all eight foundations are filled.
+        return -1;
     }
 
     public override void DrawCardsFromStock()
@@ -412,7 +410,7 @@ public class SpiderRound: GameRound
             return;
 
         // A deal takes up to ten cards, one to each tableau in order.
-        GameObject[] movedCards = currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCards(10);
+        GameObject[] movedCards = currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCards(CONSTANTS.SPIDER_TABLEAU_PILES_AMOUNT);
         bool[] hiddenUnderRun = new bool[movedCards.Length];
 
         for (int i = 0; i < movedCards.Length; ++i)
@@ -421,7 +419,7 @@ public class SpiderRound: GameRound
             Card underRun = currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetCardAtPosition(currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetCurrentNumberOfCards() - 13);
             hiddenUnderRun[i] = underRun != null && !underRun.isFaceUp;
             movedCards[i].GetComponent<Card>().isFaceUp = true;
-            currentMap.MoveCardToPile(movedCards[i].GetComponent<Card>(), new PileProperties(Card.PileType.tableau, i), 0.3f, iTween.EaseType.easeOutCubic, false);
+            currentMap.MoveCardToPile(movedCards[i].GetComponent<Card>(), new PileProperties(Card.PileType.tableau, i), CONSTANTS.SPIDER_TABLEAU_SNAP_TIME, iTween.EaseType.easeOutCubic, false);
         }
 
         if (StockCardsAmountChanged != null)
@@ -433,7 +431,7 @@ public class SpiderRound: GameRound
         for (int i = 0; i < movedCards.Length; ++i)
         {
             if (movedCards[i].GetComponent<Card>().pileType.type == Card.PileType.foundation)
-                RecordFoundationMove(new PileProperties(Card.PileType.tableau, i), movedCards[i].GetComponent<Card>().pileType, 13, hiddenUnderRun[i], 100);
+                RecordFoundationMove(new PileProperties(Card.PileType.tableau, i), movedCards[i].GetComponent<Card>().pileType, 13, hiddenUnderRun[i], CONSTANTS.SPIDER_CLEAR_SCORE);
         }
 
         CheckForVictory();
@@ -491,14 +489,14 @@ public class SpiderRound: GameRound
         List<HintMove> orderValidMoves3 = new List<HintMove>();
         List<HintMove> orderValidMoves4 = new List<HintMove>();
 
-        for (int i = 0; i < 10; ++i)
+        for (int i = 0; i < CONSTANTS.SPIDER_TABLEAU_PILES_AMOUNT; ++i)
         {
             Pile tableau = currentMap.GetPile(new PileProperties(Card.PileType.tableau, i));
             List<GameObject> movable = tableau.GetMovableCards();
 
             for (int j = 0; j < movable.Count; ++j)
             {
-                for (int k = 0; k < 10; ++k)
+                for (int k = 0; k < CONSTANTS.SPIDER_TABLEAU_PILES_AMOUNT; ++k)
                 {
                     Pile other = currentMap.GetPile(new PileProperties(Card.PileType.tableau, k));
 
