@@ -73,7 +73,7 @@ public class DrawPile : Pile
 		
 		GameObject[] cards = GetAllCards();
 		
-			Vector3 offset2 = Vector3.zero;
+			Vector3 fanOffset = Vector3.zero;
 			
 			if(SettingsManager.Instance.CurrentSettings.DrawNumber == 3)
 			{
@@ -88,13 +88,13 @@ public class DrawPile : Pile
 					// only i 8 and 9 take that step. The rest just stack in z and snap at once.
 					if(i > GetCurrentNumberOfCards() - numberOfCardsDrawn)
 					{
-						offset2 = offset2 - new Vector3(offsetsFaceUp.x * cards[i].GetComponent<Card>().GetSize().x, offsetsFaceUp.y * cards[i].GetComponent<Card>().GetSize().y, offsetsFaceUp.z);
-						cards[i].GetComponent<Card>().SnapToObject(transform, offset2, 0.1f, iTween.EaseType.linear, -50 + i);
+						fanOffset = fanOffset - new Vector3(offsetsFaceUp.x * cards[i].GetComponent<Card>().GetSize().x, offsetsFaceUp.y * cards[i].GetComponent<Card>().GetSize().y, offsetsFaceUp.z);
+						cards[i].GetComponent<Card>().SnapToObject(transform, fanOffset, 0.1f, iTween.EaseType.linear, -50 + i);
 					}
 					else
 					{
-						offset2 = offset2 - new Vector3(0, 0, offsetsFaceUp.z);
-						cards[i].GetComponent<Card>().SnapToObject(transform, offset2, 0, iTween.EaseType.linear);
+						fanOffset = fanOffset - new Vector3(0, 0, offsetsFaceUp.z);
+						cards[i].GetComponent<Card>().SnapToObject(transform, fanOffset, 0, iTween.EaseType.linear);
 					}
 				}
 			}

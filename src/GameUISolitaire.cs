@@ -18,7 +18,7 @@ public class GameUISolitaire : AnimatedMenu
 		
 		GameRound.OnCurrentScoreChanged += GameRound_OnCurrentScoreChanged;
 		AssetsManager.OnAssetChanged += AssetsManager_OnAssetChanged;
-		SettingsManager.SettingWasChanged += SolitaireRound_SettingChanged;
+		SettingsManager.SettingWasChanged += SettingsManager_SettingWasChanged;
 		
 		ToggleScoreTexts();
 	}
@@ -29,7 +29,7 @@ public class GameUISolitaire : AnimatedMenu
 		
 		GameRound.OnCurrentScoreChanged -= GameRound_OnCurrentScoreChanged;
 		AssetsManager.OnAssetChanged -= AssetsManager_OnAssetChanged;
-		SettingsManager.SettingWasChanged -= SolitaireRound_SettingChanged;
+		SettingsManager.SettingWasChanged -= SettingsManager_SettingWasChanged;
 		
 	}
 	
@@ -43,13 +43,13 @@ public class GameUISolitaire : AnimatedMenu
 	void AssetsManager_OnAssetChanged (AssetType type, string name)
 	{
 		// Every listed text takes the current card font, whatever asset type changed.
-		foreach(Text font in FontsToUpdate)
+		foreach(Text text in FontsToUpdate)
 		{
-			font.font = AssetsManager.Instance.GetFontAsset(AssetsManager.Instance.Assets.CurrentCardFont);
+			text.font = AssetsManager.Instance.GetFontAsset(AssetsManager.Instance.Assets.CurrentCardFont);
 		}
 	}
 	
-	void SolitaireRound_SettingChanged (string setting)
+	void SettingsManager_SettingWasChanged (string setting)
 	{
 		if(setting == "scoring" || setting == "deck_location")
 		{

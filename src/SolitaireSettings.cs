@@ -134,12 +134,12 @@ public class SolitaireSettings : AnimatedMenu
         background.sprite = AssetsManager.Instance.GetTextureAsset(AssetType.Background,
             AssetsManager.Instance.Assets.CurrentBackground, 0);
         
-        draw1Card.GetComponent<Card>().ResetCard();
-        draw3Card.GetComponent<Card>().ResetCard();
-        faceDownCard.GetComponent<Card>().ResetCard();
-        threeCard.GetComponent<Card>().ResetCard();
-        threeCard.GetComponent<Card>().ResetCard();
-        twoCard.GetComponent<Card>().ResetCard();
+        draw1Card.ResetCard();
+        draw3Card.ResetCard();
+        faceDownCard.ResetCard();
+        threeCard.ResetCard();
+        threeCard.ResetCard();
+        twoCard.ResetCard();
     }
 
     #endregion

@@ -12,8 +12,8 @@ public class SolitaireTableau : Tableau
     {
         if (GetTopCard())
         {
-            var thisCardIsRed = theCard.GetComponent<Card>().suit == Card.Suit.Diamonds ||
-                                theCard.GetComponent<Card>().suit == Card.Suit.Hearts;
+            var thisCardIsRed = theCard.suit == Card.Suit.Diamonds ||
+                                theCard.suit == Card.Suit.Hearts;
             
             var otherCardIsRed = GetTopCard().GetComponent<Card>().suit == Card.Suit.Diamonds ||
                                  GetTopCard().GetComponent<Card>().suit == Card.Suit.Hearts;

@@ -14,6 +14,6 @@ public class SpiderStockMove : GameMove
             map.MoveCardToPile(card.GetComponent<Card>(), new PileProperties(Card.PileType.stock, 0), 0.5f, iTween.EaseType.linear, true);
         }
         // The deal took no point, but like every undo this one costs a point.
-        GameRound.CurrentScore += -1;       
+        GameRound.CurrentScore += CONSTANTS.SPIDER_MOVE_SCORE;      
     }
 }

@@ -27,7 +27,7 @@ public interface Stats {
 		//		 </param>
 		//		 <returns> A PendingResult representing the result of this operation </returns>
 		//		
-		Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+		Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient googleApiClient, bool forceReload);
 	}
 
 public interface Stats_LoadPlayerStatsResult : Com.Google.Android.Gms.Common.Api.Result {
