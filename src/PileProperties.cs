@@ -25,7 +25,7 @@ public struct PileProperties
     {
         // This cast throws if obj is null or not a PileProperties. Two values are equal only when
         // their type and index both match.
-        PileProperties temp = (PileProperties)obj;
-        return this.index == temp.index && this.type == temp.type;
+        PileProperties other = (PileProperties)obj;
+        return this.index == other.index && this.type == other.type;
     }
 }

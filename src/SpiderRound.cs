@@ -142,12 +142,12 @@ public class SpiderRound: GameRound
             // Each tableau reports its own card count, so the total dealt to tableaus depends on
             // pile setup.
             int cardsForTableau = currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).GetCardsRequired();
-            GameObject[] temp = new GameObject[cardsForTableau];
+            GameObject[] tableauCards = new GameObject[cardsForTableau];
 
             //for each tableau, place the required number of cards starting from the shuffled deck
             for (int j = 0; j < cardsForTableau; ++j)
             {
-                temp[j] = currentDeck.GetCardForDeckIndex(deckCardIndex);
+                tableauCards[j] = currentDeck.GetCardForDeckIndex(deckCardIndex);
                 currentDeck.GetCardForDeckIndex(deckCardIndex).GetComponent<Card>().pileType = new PileProperties(Card.PileType.tableau, i);
                 // Only the last card of each tableau starts face up and draggable.
                 currentDeck.GetCardForDeckIndex(deckCardIndex).GetComponent<Card>().isFaceUp = (j == cardsForTableau-1);
@@ -156,7 +156,7 @@ public class SpiderRound: GameRound
                 deckCardIndex++;
             }
 
-            currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).SnapCardsAnimated(temp, false);
+            currentMap.GetPile(new PileProperties(Card.PileType.tableau, i)).SnapCardsAnimated(tableauCards, false);
         }
 
         // At this point the stock always holds exactly initialDeckSize cards.
@@ -322,13 +322,13 @@ public class SpiderRound: GameRound
 
         List<GameObject> cardsToSnap = new List<GameObject>();
         // The dragged card and its children, dragged card first.
-        Card[] temp = dropped.GetComponentsInChildren<Card>();
+        Card[] draggedCards = dropped.GetComponentsInChildren<Card>();
         int indexDiscardTo = -1;
 
-        for (int i = 0; i < temp.Length; ++i)
+        for (int i = 0; i < draggedCards.Length; ++i)
         {
             // Keeps the last index the destination accepts.
-            if (newPile.CanAcceptCard(temp[i]))
+            if (newPile.CanAcceptCard(draggedCards[i]))
                 indexDiscardTo = i;
         }
 
@@ -338,17 +338,17 @@ public class SpiderRound: GameRound
             return;
 
         for (int i = 0; i < indexDiscardTo; ++i)
-            cardsToSnap.Add(temp[i].gameObject);
+            cardsToSnap.Add(draggedCards[i].gameObject);
 
         // Cards above the accepted one go back to the source pile.
         oldPile.SnapCardsTweened(cardsToSnap.ToArray(), 0.1f, iTween.EaseType.easeOutCubic, false);
 
-        GameManager.itemBeingDragged = temp[indexDiscardTo].gameObject;
-        for (int i = indexDiscardTo + 1; i < temp.Length; ++i)
+        GameManager.itemBeingDragged = draggedCards[indexDiscardTo].gameObject;
+        for (int i = indexDiscardTo + 1; i < draggedCards.Length; ++i)
         {
             // The remaining cards are reparented under the new lead card so they move with it.
-            temp[i].transform.SetParent(GameManager.itemBeingDragged.transform, true);
-            temp[i].transform.SetAsLastSibling();
+            draggedCards[i].transform.SetParent(GameManager.itemBeingDragged.transform, true);
+            draggedCards[i].transform.SetAsLastSibling();
         }
         
         dropped = GameManager.itemBeingDragged.GetComponent<Card>();
@@ -586,12 +586,12 @@ public class SpiderRound: GameRound
         // which marks it as a stock hint.
         if (validMoves.Count == 0 && currentMap.GetPile(new PileProperties(Card.PileType.stock, 0)).GetTopCard() != null)
         {
-            HintMove tempMove1 = new HintMove();
-            tempMove1.amountToMove = 1;
-            tempMove1.from = new PileProperties(Card.PileType.stock, 0);
-            tempMove1.to = new PileProperties(Card.PileType.endOfEnum, -1);
+            HintMove stockMove = new HintMove();
+            stockMove.amountToMove = 1;
+            stockMove.from = new PileProperties(Card.PileType.stock, 0);
+            stockMove.to = new PileProperties(Card.PileType.endOfEnum, -1);
 
-            validMoves.Add(tempMove1);
+            validMoves.Add(stockMove);
         }
 
         currentHintIndex = 0;
